@@ -1,0 +1,8 @@
+namespace Norrilin.Core.Model.Messages
+{
+    public class DeleteLocalFileMessage
+    {
+        public string FileLanguageCode;
+        public bool HasRemainingfiles;
+    }
+}
