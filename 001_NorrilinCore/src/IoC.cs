@@ -13,6 +13,8 @@ using Norrilin.Core.Mock.Repositories.Remotes;
 using Norrilin.Core.Repositories.Locals;
 using Norrilin.Core.Repositories.Remotes;
 using Norrilin.Core.Services;
+using Norrilin.Core.Services.Authentication;
+using Norrilin.Core.Services.Configurations;
 using Norrilin.Core.Services.Contacts;
 using Norrilin.Core.Services.Data;
 using Norrilin.Core.Services.Documents;
@@ -70,6 +72,11 @@ namespace Norrilin.Core
             builder.RegisterType<BaseAuthenticatedRemoteRepository>().As<IBaseAuthenticatedRemoteRepository>().SingleInstance();
             builder.RegisterType<UserSettings>().As<IUserSettings>().SingleInstance();
             builder.RegisterType<MailDocumentsService>().As<IMailDocumentsService>().SingleInstance();
+            builder.RegisterType<AnalyticsDataService>().As<IAnalyticsDataService>().SingleInstance();
+            builder.RegisterType<LocalFileService>().As<IFileService>().SingleInstance();
+            builder.RegisterType<SQLiteService>().As<ISQLiteService>().SingleInstance();
+            builder.RegisterType<WebApiService>().As<IWebApiService>().SingleInstance();
+            builder.RegisterType<AuthenticationService>().As<IAuthenticationService>().SingleInstance();
         }
     }
 }

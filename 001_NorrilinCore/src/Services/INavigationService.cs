@@ -11,7 +11,7 @@ namespace Norrilin.Core.Services
     public interface INavigationService
     {
         IReadOnlyList<Page> NavigationStack { get; }
-        Task Push(Page page, bool animated = true);
+        Task Push(Page page, bool animated = true, bool isModal = false);
         Task<Page> Pop(bool animated = true);
         Task PopToRoot(bool animated = true);
         void ResetStack(Page page);

@@ -67,9 +67,9 @@ namespace Norrilin.Core.Services
         /// path is what gets passed to Database.InitializeDatabase; that object's path is then
         /// stored.
         /// </summary>
-        private SQLiteService()
+        public SQLiteService()
         {
-            var dbPath = new Database.InitializeDatabase(this.DatabasePath);
+            var dbPath = new InitializeDatabase(this.DatabasePath);
             this._DatabasePath = dbPath.DatabasePath;
         }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Norrilin.Core.Model.Bases;
-using Norrilin.Core.Utility.Enums;
+using static Norrilin.Core.Utility.Enums;
 using Newtonsoft.Json;
 using SQLiteNetExtensions.Attributes;
 

@@ -233,7 +233,7 @@ namespace Norrilin.Core.Pages.Documents
                             {
                                 FileLanguageCode = languageCode,
                                 HasRemainingfiles = deletedDocument.LocalPdfs != null && deletedDocument.LocalPdfs.Count() > 0
-                            }, "",
+                            }, Main.AppConstant.DeleteMessageID,
                             deletedDocument);
                         }
                     });

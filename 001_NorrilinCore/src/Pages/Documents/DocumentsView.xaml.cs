@@ -8,7 +8,6 @@ using Acr.UserDialogs;
 using Norrilin.Core.Extensions;
 using Norrilin.Core.Services;
 using Norrilin.Core.Services.Documents;
-using Norrilin.Core.ViewModels.Documents;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

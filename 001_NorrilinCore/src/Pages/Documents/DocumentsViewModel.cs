@@ -8,7 +8,7 @@ using Norrilin.Core.Pages.Bases;
 using Norrilin.Core.Services;
 using Norrilin.Core.Services.Data;
 using Norrilin.Core.Services.Documents;
-using Norrilin.Core.Utility.Enums;
+using static Norrilin.Core.Utility.Enums;
 using Reactive.Bindings;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using Norrilin.Core.Extensions;
-using Norrilin.Core.Models.Data;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -11,7 +11,7 @@ using Norrilin.Core.Pages.Bases;
 using Norrilin.Core.Pages.Documents;
 using System.Reactive.Linq;
 using Norrilin.Core.Pages.Main;
-using Norrilin.Core.Utility.Enums;
+using static Norrilin.Core.Utility.Enums;
 using Norrilin.Core.Services.Documents;
 using Norrilin.Core.Services;
 using Acr.UserDialogs;
@@ -144,7 +144,7 @@ namespace Norrilin.Core.Pages.MyDocuments
                                                                ItemsPerPage, 
                                                               null);
             }
-            if (items != null) return items.Select(x => new DocumentsListItemViewModel(x, _documentsService, _dialogsService, _navigationService, isOffline:true)).ToList();
+            if (items != null) return items.Select(x => new DocumentsListItemViewModel(x, _documentsService, _dialogsService, _navigationService, shouldRemoveCellOnFileRemove: true)).ToList();
             return null;
         }
 

@@ -13,10 +13,8 @@ using Acr.UserDialogs;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Norrilin.Core.Resources;
 using Norrilin.Core.Services;
 using Norrilin.Core.Services.Data;
-using Norrilin.Core.Security;
 
 using Norrilin.Core.Extensions;
 

@@ -22,7 +22,7 @@ namespace Norrilin.Core.Pages.ThermalCalculator
             defaultBindingMode: BindingMode.OneWay, 
             propertyChanged: OnIndexChanged);
 
-        public MaterialBoxViewModel ViewModel { get; }
+        public MaterialBoxViewModel ViewModel => BindingContext as MaterialBoxViewModel;
 
         public string Index
         {

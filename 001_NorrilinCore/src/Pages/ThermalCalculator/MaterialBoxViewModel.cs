@@ -6,7 +6,7 @@ using Reactive.Bindings;
 using Norrilin.Core.Pages.Bases;
 using Norrilin.Core.Model.ThermalCalculator;
 using Norrilin.Core.Events;
-using Norrilin.Core.Utility.Enums;
+using static Norrilin.Core.Utility.Enums;
 
 namespace Norrilin.Core.Pages.ThermalCalculator
 {

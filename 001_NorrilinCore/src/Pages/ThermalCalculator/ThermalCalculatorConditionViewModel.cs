@@ -6,10 +6,9 @@ using Norrilin.Core.Pages.Bases;
 using Norrilin.Core.Pages.Products;
 using Norrilin.Core.Model.Products;
 using Norrilin.Core.Model.ThermalCalculator;
-using Norrilin.Core.Pages.Filters;
 using Acr.UserDialogs;
 using Norrilin.Core.Services;
-using Norrilin.Core.Utility.Enums;
+using static Norrilin.Core.Utility.Enums;
 using Norrilin.Core.Services.ThermalCalculator;
 
 namespace Norrilin.Core.Pages.ThermalCalculator

@@ -86,7 +86,7 @@ namespace Norrilin.Core.Pages.ThermalCalculator
 
         private void Next(object input)
         {
-            var materials = MaterialBoxes.Where(x => x.SelectedMaterial != null && x.SelectedInstallationMode != null && !string.IsNullOrEmpty(x.Size.Value)).Select(x => new TCMaterialSearchDTOModel
+            var materials = MaterialBoxes.Where(x => x.SelectedMaterial.Value != null && x.SelectedInstallationMode.Value != null && !string.IsNullOrEmpty(x.Size.Value)).Select(x => new TCMaterialSearchDTOModel
             {
                 CommercialCode = x.SelectedMaterial.Value.Key,
                 InstallationMethod = x.SelectedInstallationMode.Value.Key,
@@ -131,7 +131,7 @@ namespace Norrilin.Core.Pages.ThermalCalculator
 
         private void Item_ShouldSort(object sender, TCBoxReorderEventArgs e)
         {
-            if (e.EventDirection == TCBoxReorderEventArgs.DirectionEnum.Up)
+            if (e.EventDirection == Utility.Enums.Direction.Up)
             {
                 if (e.EventIndex - 1 > 0)
                 {

@@ -105,7 +105,7 @@ namespace Norrilin.Core.Pages.Videos
                 extraFields.Add("category", SelectedCategory.Value.Key);
             }
 
-            var result = await this._videosService.GetItemList(this.Page, this.ItemsPerPage, cancellationToken: CancellationToken, extraFields: extraFields);
+            var result = await this._videosService.GetItemList(this.Page, this.ItemsPerPage, cancellationToken: CancellationToken, queryParams: extraFields);
             if (result.IsSuccess && result.Data.Count() > 0)
             {
                 var items = result.Data?.Select(x => new VideosListItemViewModel(x, this._navigationService)).ToList();

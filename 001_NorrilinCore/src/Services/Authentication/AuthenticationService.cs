@@ -77,7 +77,7 @@ namespace Norrilin.Core.Services.Authentication
             // returned here.
             var account = await _sqliteService.AsyncConnection
                 .Table<UserDetails>()
-                .GetAsync(p => p.UserUUID != null);
+                .FirstOrDefaultAsync(p => p.UserUUID != null);
 
             return account;
         }

@@ -7,7 +7,6 @@ using System;
 using Norrilin.Core.Model.Bases;
 using System.Threading.Tasks;
 using System.Threading;
-using Norrilin.Core.Services.Messages;
 using System.Collections.Generic;
 
 namespace Norrilin.Core.Services.Data {

@@ -7,7 +7,6 @@ using Norrilin.Core.Model.Authentications;
 using Norrilin.Core.Model.Bases;
 using System.Threading.Tasks;
 using System.Threading;
-using Norrilin.Core.Services.Messages;
 
 namespace Norrilin.Core.Services.Data
 {
