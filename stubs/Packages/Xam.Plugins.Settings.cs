@@ -66,7 +66,7 @@ namespace Plugin.Settings
 
         static string PathOf(string fileName)
         {
-            var folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            var folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify);
             Directory.CreateDirectory(folder);
             return Path.Combine(folder, (fileName ?? "settings") + ".json");
         }

@@ -8,7 +8,7 @@ namespace Norrilin.Core.Services
 {
     public class LocalFileService : IFileService
     {
-        private static string Root => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+        private static string Root => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
 
         public bool FileExists(string fileName)
         {

@@ -1,6 +1,6 @@
 /*
- * One language of a document: its PDF's address and, once downloaded, where it is kept. Stored in
- * SQLite as a DocumentItemModel's LocalPdfs; its key joins the document's key and the language, so
+ * One language of a document: the language and its PDF's address. Stored in SQLite as a
+ * DocumentItemModel's LocalPdfs; its key joins the document's key and the language, so
  * two languages of one document never clash.
  */
 using System;
@@ -50,20 +50,13 @@ namespace Norrilin.Core.Model.Documents
         public string Url { get; set; }
 
         /// <summary>
-        /// Where the downloaded PDF is kept on the device; null until it is downloaded.
-        /// </summary>
-        [JsonProperty(PropertyName = "local_path")]
-        public string LocalPath { get; set; }
-
-        /// <summary>
-        /// Takes the other file's language, address and local path; the key and the document stay.
+        /// Takes the other file's language and address; the document it belongs to stays.
         /// </summary>
         public void CopyDataFrom(DocumentItemFileModel other)
         {
             LanguageCode = other.LanguageCode;
             Language = other.Language;
             Url = other.Url;
-            LocalPath = other.LocalPath;
         }
 
         void SetId()

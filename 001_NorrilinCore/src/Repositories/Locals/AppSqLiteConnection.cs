@@ -42,7 +42,7 @@ namespace Norrilin.Core.Repositories.Locals
 
         public string GetDatabasePath()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), DatabaseName);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), DatabaseName);
         }
 
         public void SetDatabaseVersion(string version)

@@ -16,7 +16,7 @@ namespace Norrilin.Core.Services.Configurations
 
         public InitializeDatabase()
         {
-            DatabasePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Account.db3");
+            DatabasePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Account.db3");
         }
 
         public InitializeDatabase(string databasePath)
