@@ -274,6 +274,9 @@ namespace Norrilin.Stubs.Server
             {
                 foreach (var language in document!["languages"]!.AsArray().Select(l => (string)l!))
                 {
+                    // A withdrawn language is listed but its PDF is no longer served.
+                    if (document["withdrawn"]?.AsArray().Any(l => (string?)l == language) == true)
+                        continue;
                     var doc = document;
                     var lang = language;
                     _pdfs[DocumentPdfPath(doc, lang)] = () => PdfWriter.Create((string)doc["title"]!, new[]

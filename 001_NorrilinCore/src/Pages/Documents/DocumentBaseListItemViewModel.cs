@@ -150,7 +150,7 @@ namespace Norrilin.Core.Pages.Documents
         {
             _dialogsService.ShowLoading();
 
-            var file = _documentsService.GetStoredDocumentRemoteUrl(Item, SelectedLanguage.Value.Key);
+            var file = _documentsService.GetStoredDocumentRemoteUrl(Item, SelectedLanguage.Value?.Key);
 
             if (!string.IsNullOrWhiteSpace(file))
             {

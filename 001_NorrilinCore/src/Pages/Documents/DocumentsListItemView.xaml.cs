@@ -26,7 +26,7 @@ namespace Norrilin.Core.Pages.Documents
             base.OnBindingContextChanged();
             ViewModel = BindingContext as DocumentsListItemViewModel;
 
-            LanguagePicker.SelectedItem = ViewModel.SelectedLanguage.Value;
+            LanguagePicker.SelectedItem = ViewModel?.SelectedLanguage.Value;
         }
 
         public void Dispose()
