@@ -73,7 +73,22 @@ namespace Norrilin.Stubs.Phone
 
         public void RunUntilIdle()
         {
-            Loop.RunUntilIdle(() => Http.InFlight > 0 || Screen.LoadingTitle != null);
+            Loop.RunUntilIdle(() => Http.InFlight > 0 || Screen.LoadingTitle != null || ShowPageOnView());
+        }
+
+        private Page _onView;
+
+        /// <summary>As a platform does: the page that comes on view appears, the one it replaces
+        /// disappears.</summary>
+        private bool ShowPageOnView()
+        {
+            var page = Application.Current?.MainPage == null ? null : Screen.CurrentPage;
+            if (page == _onView)
+                return false;
+            _onView?.SendDisappearing();
+            _onView = page;
+            page?.SendAppearing();
+            return true;
         }
     }
 

@@ -60,7 +60,8 @@ namespace Norrilin.Stubs.Phone
             return await (await client.GetAsync(uri, cancellationToken)).Content.ReadAsStreamAsync();
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() =>
+            new FolderStore(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "IsolatedStorage"));
 
         public void OpenUriAction(Uri uri) => OpenedUris.Add(uri.ToString());
 
@@ -104,6 +105,33 @@ namespace Norrilin.Stubs.Phone
                 _timer = null;
             }
         }
+    }
+
+    /// <summary>The app's isolated storage (Forms' image cache), kept in a folder.</summary>
+    public class FolderStore : IIsolatedStorageFile
+    {
+        private readonly string _root;
+
+        public FolderStore(string root)
+        {
+            _root = root;
+            Directory.CreateDirectory(root);
+        }
+
+        private string Full(string path) => Path.Combine(_root, path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 
     public class SystemResourcesProvider : ISystemResourcesProvider

@@ -100,6 +100,9 @@ namespace Norrilin.Stubs.Phone
                     var button = found as Button ?? (found?.Parent as Layout)?.Children.OfType<Button>().FirstOrDefault();
                     if (button == null) return $"no button {arg}";
                     if (!Enabled(button)) return $"{arg} is disabled";
+                    // As a touch does: pressed, released, then clicked.
+                    button.SendPressed();
+                    button.SendReleased();
                     button.SendClicked();
                     return null;
                 case "toggle":
@@ -116,6 +119,7 @@ namespace Norrilin.Stubs.Phone
                     var list = Find(arg) as ListView ?? (Find(arg) as Layout)?.Children.OfType<ListView>().FirstOrDefault();
                     var index = int.Parse(rest);
                     if (list == null) return $"no list {arg}";
+                    if (!list.TemplatedItems[index].IsEnabled) return $"{arg} {index} is disabled";
                     list.NotifyRowTapped(index, list.TemplatedItems[index]);
                     return null;
                 case "link":
@@ -211,8 +215,20 @@ namespace Norrilin.Stubs.Phone
                 var count = (list.ItemsSource as IEnumerable)?.Cast<object>().Count() ?? 0;
                 for (var i = 0; i < count; i++)
                 {
-                    yield return new Item { Element = null, Name = $"  [{i}]" };
+                    yield return new Item { Element = null, Name = $"  [{i}]{(list.TemplatedItems[i].IsEnabled ? "" : " (disabled)")}" };
                     foreach (var child in Walk(list.TemplatedItems[i], names, i))
+                        yield return child;
+                }
+                yield break;
+            }
+            // A layout filled from BindableLayout.ItemsSource is a list too: its children are rows.
+            if (element is Layout<View> rows && BindableLayout.GetItemsSource(rows) != null)
+            {
+                var children = rows.Children.ToList();
+                for (var i = 0; i < children.Count; i++)
+                {
+                    yield return new Item { Element = null, Name = $"  [{i}]" };
+                    foreach (var child in Walk(children[i], names, i))
                         yield return child;
                 }
                 yield break;
@@ -292,6 +308,7 @@ namespace Norrilin.Stubs.Phone
                 case ListView _: return $"list{label}:";
                 case Norrilin.Core.Controls.DocumentViewer d: return $"document{label}: {d.Uri}";
                 case WebView w: return $"web{label}: {WebText(w.Source)}";
+                case TextCell t: return $"text{label}: {t.Text}";
                 default: return null;
             }
         }

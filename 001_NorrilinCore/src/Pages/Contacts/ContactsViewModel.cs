@@ -223,6 +223,7 @@ namespace Norrilin.Core.Pages.Contacts
         public override async Task OnInitializedAsync()
         {
             await LoadData();
+            await Device.InvokeOnMainThreadAsync(() => { }); // LoadData's lists are filled on the UI thread
 
             var user = _userSettingsService.GetUser();
             if (user != null && !string.IsNullOrEmpty(user.Country))

@@ -60,7 +60,7 @@ namespace Norrilin.Core.Pages.Legal
             {
                 LegalDocuments.AddRangeOnScheduler(responseResult.Data);
                 InitializeSelectedLegalDocumentHtml(responseResult.Data.ElementAt(0).Content);
-                SelectedDocument.Value = LegalDocuments.First();
+                SelectedDocument.Value = responseResult.Data.ElementAt(0);
             }
 
             _dialogsService.HideLoading();

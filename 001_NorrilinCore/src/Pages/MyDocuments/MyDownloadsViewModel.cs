@@ -56,7 +56,7 @@ namespace Norrilin.Core.Pages.MyDocuments
             MessagingCenter.Subscribe<DeleteLocalFileMessage, DocumentItemModel>(this, AppConstant.DeleteMessageID, (sender, arg) =>
             {
                 var model = arg;
-                var itemToDelete = ListItems.Where(x => x.ID == model.Id).First();
+                var itemToDelete = ListItems.Where(x => x.ID == model.Id).FirstOrDefault();
                 if (!sender.HasRemainingfiles)
                 {
                     ListItems.Remove(itemToDelete);

@@ -109,15 +109,18 @@ namespace Norrilin.Core.Pages.ThermalCalculator
         public static void Swap(MaterialBoxViewModel m1, MaterialBoxViewModel m2)
         {
             var temp = new MaterialBoxViewModel();
+            temp.SetInstallationMethods(m2.InstallationMethods.ToList());
             temp.SelectedMaterial.Value = m2.SelectedMaterial.Value;
             temp.SelectedInstallationMode.Value = m2.SelectedInstallationMode.Value;
             temp.Size.Value = m2.Size.Value;
 
+            m2.SetInstallationMethods(m1.InstallationMethods.ToList());
             m2.SelectedMaterial.Value = m1.SelectedMaterial.Value;
             m2.SelectedInstallationMode.Value = m1.SelectedInstallationMode.Value;
             m2.Size.Value = m1.Size.Value;
 
 
+            m1.SetInstallationMethods(temp.InstallationMethods.ToList());
             m1.SelectedMaterial.Value = temp.SelectedMaterial.Value;
             m1.SelectedInstallationMode.Value = temp.SelectedInstallationMode.Value;
             m1.Size.Value = temp.Size.Value;
