@@ -42,7 +42,7 @@ namespace Norrilin.Tests
             {
                 var request = new HttpRequestMessage(HttpMethod.Get, Portal + "api-profile&action=profile");
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-                return client.SendAsync(request).Result.StatusCode;
+                return Task.Run(() => client.SendAsync(request)).Result.StatusCode;
             }
         }
 
@@ -143,8 +143,8 @@ namespace Norrilin.Tests
             var phone = Phone.Start();
             var email = NewEmail();
             using (var client = new HttpClient(phone.Http, false))
-                client.PostAsync(Portal + "api-user&action=register", new StringContent(
-                    $"{{\"firstName\":\"Neil\",\"email\":\"{email}\",\"company\":\"Kilns Inc\",\"country\":\"GB\",\"mainIndustry\":\"glass\"}}")).Wait();
+                Task.Run(() => client.PostAsync(Portal + "api-user&action=register", new StringContent(
+                    $"{{\"firstName\":\"Neil\",\"email\":\"{email}\",\"company\":\"Kilns Inc\",\"country\":\"GB\",\"mainIndustry\":\"glass\"}}"))).Wait();
             SignIn(phone, email, MailedPassword(email));
             phone.Screen.Do("menu");
 

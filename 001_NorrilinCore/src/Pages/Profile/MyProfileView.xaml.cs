@@ -42,6 +42,8 @@ namespace Norrilin.Core.Pages.Profile
         public override async Task RefreshData()
         {
             await base.RefreshData();
+            // The choices are added on the UI scheduler; let them land before the profile's keys are looked up in them.
+            await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => { });
             _dialogsService.ShowLoading("Loading profile data...");
 
             var result = await _profileDataService.GetProfile(CancellationToken);
