@@ -49,6 +49,8 @@ namespace Norrilin.Stubs.Phone
             builder.RegisterInstance<HttpMessageHandler>(Http);
             builder.Publish();
 
+            // A phone starts online; connectivity is one state for the process.
+            ((Plugin.Connectivity.ConnectivityImplementation)Plugin.Connectivity.CrossConnectivity.Current).SetConnected(true);
             Screen = new Screen(this);
             Loop.Invoke(() =>
             {
@@ -73,8 +75,12 @@ namespace Norrilin.Stubs.Phone
 
         public void RunUntilIdle()
         {
-            Loop.RunUntilIdle(() => Http.InFlight > 0 || Screen.LoadingTitle != null || ShowPageOnView());
+            Loop.RunUntilIdle(() => Http.InFlight > 0 || Screen.LoadingTitle != null || PoolBusy() || ShowPageOnView());
         }
+
+        /// <summary>Work the app left queued on the thread pool (a view model's start, a
+        /// database call) keeps the phone busy too.</summary>
+        private static bool PoolBusy() => ThreadPool.PendingWorkItemCount > 0;
 
         private Page _onView;
 
