@@ -23,15 +23,12 @@ namespace Norrilin.Core.Services.Documents
         private const string DocumentsFolder = "Documents";
 
         private readonly IBaseLocalRepository<DocumentItemModel, Guid> _documentsRepository;
-        private readonly IAppSQLiteConnection _sqliteConnection;
 
         public DocumentsService(IBaseAuthenticatedRemoteRepository remoteRepository,
-                                IBaseLocalRepository<DocumentItemModel, Guid> documentsRepository,
-                                IAppSQLiteConnection sqliteConnection)
+                                IBaseLocalRepository<DocumentItemModel, Guid> documentsRepository)
             : base(remoteRepository, UrlConstant.DocumentList, Constants.AppService.ApiKey)
         {
             _documentsRepository = documentsRepository;
-            _sqliteConnection = sqliteConnection;
         }
 
         public async Task<BaseResponseModel<string>> DownloadDocument(DocumentItemModel item, string languageCode, Action<float> progressHandler = null,
@@ -69,9 +66,9 @@ namespace Norrilin.Core.Services.Documents
 
             FileService.Current.DeleteFile(DocumentsFolder, FileName(item, languageCode));
             item.DeleteLocalPdf(file);
-            await _sqliteConnection.Connection.DeleteAsync(file);
+            // Both writes cascade to the LocalPdfs rows: the removed language's row goes with them.
             if (item.LocalPdfs.Count == 0)
-                await _documentsRepository.DeleteAsync(item);
+                await _documentsRepository.DeleteAllAsync(new[] { item });
             else
                 await _documentsRepository.UpdateWithChildrenAsync(item);
 
