@@ -67,7 +67,7 @@ namespace SQLiteNetExtensionsAsync.Extensions
             });
         }
 
-        /// <summary>Deletes the objects, and their stored children where the relationship cascades delete.</summary>
+        /// <summary>Deletes the objects; with recursive, also their stored children where the relationship cascades delete.</summary>
         public static Task DeleteAllAsync(this SQLiteAsyncConnection conn, IEnumerable objects, bool recursive = false)
         {
             return Write(conn, c =>
@@ -124,6 +124,11 @@ namespace SQLiteNetExtensionsAsync.Extensions
                 c.InsertOrReplace(element);
         }
 
+        /// <summary>
+        /// Writes the element and points its children's foreign keys at it; children that no longer
+        /// list it are unlinked (key set to null), none is deleted. Only a recursive write with
+        /// CascadeInsert writes the children themselves.
+        /// </summary>
         static void Save(SQLiteConnection c, object element, bool replace, bool recursive)
         {
             Put(c, element, replace);
@@ -131,22 +136,23 @@ namespace SQLiteNetExtensionsAsync.Extensions
             foreach (var relation in RelationsOf(element.GetType()))
             {
                 var children = ((IEnumerable)relation.List.GetValue(element))?.Cast<object>().ToList() ?? new List<object>();
+                var map = c.GetMapping(relation.ChildType);
+                var column = map.FindColumnWithPropertyName(relation.ForeignKey.Name).Name;
+                var kept = new List<object>();
                 foreach (var child in children)
                 {
                     relation.ForeignKey.SetValue(child, key);
-                    if (recursive)
-                        Save(c, child, true, true);
-                    else
-                        Put(c, child, true);
+                    if (recursive && relation.Cascade.HasFlag(CascadeOperation.CascadeInsert))
+                        Save(c, child, replace, true);
+                    kept.Add(KeyOf(c, child));
                 }
 
-                if (replace && relation.Cascade.HasFlag(CascadeOperation.CascadeDelete))
-                {
-                    var kept = children.Select(child => KeyOf(c, child)).ToList();
-                    foreach (var stored in StoredChildren(c, relation, key))
-                        if (!kept.Contains(KeyOf(c, stored)))
-                            Delete(c, stored, recursive);
-                }
+                var unlink = $"update \"{map.TableName}\" set \"{column}\" = null where \"{column}\" = ?";
+                if (kept.Count > 0)
+                    unlink += $" and \"{map.PK.Name}\" not in ({string.Join(",", kept.Select(_ => "?"))})";
+                c.Execute(unlink, new[] { key }.Concat(kept).ToArray());
+                foreach (var childKey in kept)
+                    c.Execute($"update \"{map.TableName}\" set \"{column}\" = ? where \"{map.PK.Name}\" = ?", key, childKey);
             }
         }
 
@@ -163,20 +169,16 @@ namespace SQLiteNetExtensionsAsync.Extensions
             return element;
         }
 
+        /// <summary>Deletes the element; only a recursive delete cascades to CascadeDelete children.</summary>
         static void Delete(SQLiteConnection c, object element, bool recursive)
         {
-            var key = KeyOf(c, element);
-            foreach (var relation in RelationsOf(element.GetType()))
+            if (recursive)
             {
-                if (!relation.Cascade.HasFlag(CascadeOperation.CascadeDelete))
-                    continue;
-                foreach (var child in StoredChildren(c, relation, key))
-                {
-                    if (recursive)
-                        Delete(c, child, true);
-                    else
-                        c.Delete(child);
-                }
+                var key = KeyOf(c, element);
+                foreach (var relation in RelationsOf(element.GetType()))
+                    if (relation.Cascade.HasFlag(CascadeOperation.CascadeDelete))
+                        foreach (var child in StoredChildren(c, relation, key))
+                            Delete(c, child, true);
             }
             c.Delete(element);
         }

@@ -239,6 +239,15 @@ namespace Norrilin.Tests
             Assert.DoesNotContain("[1]", screen);
             Assert.Equal(2, StoredFiles().Count);
             Assert.Equal(2, Directory.GetFiles(DocumentsFolder()).Length);
+
+            phone.Screen.Do("online");
+            phone.Screen.Do("menu");
+            phone.Screen.Do("item MenuItems 1");
+            Assert.Contains("button OpenCommand[0]: Open", Download(phone, 0, 1));
+            Assert.DoesNotContain("OpenCommand[0]", phone.Screen.Do("pick LanguagePicker[0] 0"));
+            phone.Screen.Do("menu");
+            Assert.Contains("picker LanguagePicker[1]: [0:French] selected: French", phone.Screen.Do("item MenuItems 0"));
+            Assert.Equal(3, StoredFiles().Count);
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace Norrilin.Tests
         }
 
         [Fact]
-        public async Task ADocumentWithItsLanguagesIsStoredReadAndDeletedWithThem()
+        public async Task ADocumentWithItsLanguagesIsStoredAndReadWithThemAndWritesDeleteNoLanguageRow()
         {
             var connection = new AppSqLiteConnection();
             var repository = new BaseLocalRepository<DocumentItemModel, Guid>(connection);
@@ -33,9 +33,14 @@ namespace Norrilin.Tests
             Assert.Equal(new[] { "en", "fr" }, stored.LocalPdfs.Select(x => x.LanguageCode).OrderBy(x => x));
             Assert.Equal("https://docs.example/7-fr.pdf", stored.GetLocalPdfFromLanguageCode("fr").Url);
 
+            stored.DeleteLocalPdf(stored.GetLocalPdfFromLanguageCode("fr"));
+            await repository.UpdateWithChildrenAsync(stored);
+            Assert.Equal(new[] { "en" }, (await repository.GetWithChildrenAsync(document.Id)).LocalPdfs.Select(x => x.LanguageCode));
+            Assert.Equal(2, await connection.Connection.Table<DocumentItemFileModel>().CountAsync());
+
             Assert.True(await repository.DeleteAllAsync(new[] { stored }));
             Assert.Empty(await repository.GetAllAsync());
-            Assert.Equal(0, await connection.Connection.Table<DocumentItemFileModel>().CountAsync());
+            Assert.Equal(2, await connection.Connection.Table<DocumentItemFileModel>().CountAsync());
         }
 
         [Fact]

@@ -23,12 +23,15 @@ namespace Norrilin.Core.Services.Documents
         private const string DocumentsFolder = "Documents";
 
         private readonly IBaseLocalRepository<DocumentItemModel, Guid> _documentsRepository;
+        private readonly IAppSQLiteConnection _sqliteConnection;
 
         public DocumentsService(IBaseAuthenticatedRemoteRepository remoteRepository,
-                                IBaseLocalRepository<DocumentItemModel, Guid> documentsRepository)
+                                IBaseLocalRepository<DocumentItemModel, Guid> documentsRepository,
+                                IAppSQLiteConnection sqliteConnection)
             : base(remoteRepository, UrlConstant.DocumentList, Constants.AppService.ApiKey)
         {
             _documentsRepository = documentsRepository;
+            _sqliteConnection = sqliteConnection;
         }
 
         public async Task<BaseResponseModel<string>> DownloadDocument(DocumentItemModel item, string languageCode, Action<float> progressHandler = null,
@@ -66,9 +69,9 @@ namespace Norrilin.Core.Services.Documents
 
             FileService.Current.DeleteFile(DocumentsFolder, FileName(item, languageCode));
             item.DeleteLocalPdf(file);
-            // Both writes cascade to the LocalPdfs rows: the removed language's row goes with them.
+            await _sqliteConnection.Connection.DeleteAsync(file);
             if (item.LocalPdfs.Count == 0)
-                await _documentsRepository.DeleteAllAsync(new[] { item });
+                await _documentsRepository.DeleteAsync(item);
             else
                 await _documentsRepository.UpdateWithChildrenAsync(item);
 
