@@ -3,7 +3,8 @@
  * It gives Forms its platform services, builds the container as the IoC comments say
  * (RegisterCoreDependencies, the platform's registrations, Publish), and starts App. The platform
  * parts: the core's bundled assets, their base URL, a keyboard helper, and an HTTP handler that
- * sends every request of the app to the given server address; app data go to the given folder.
+ * sends every request of the app to the given server address (none while offline); app data go
+ * to the given folder.
  */
 using Autofac;
 using Norrilin.Core;
@@ -98,7 +99,8 @@ namespace Norrilin.Stubs.Phone
         }
     }
 
-    /// <summary>Sends each request to the server stand-in, keeping its path and query.</summary>
+    /// <summary>Sends each request to the server stand-in, keeping its path and query; while the
+    /// phone is offline, fails it as a phone with no network does.</summary>
     public class RedirectHandler : DelegatingHandler
     {
         private readonly Uri _server;
@@ -113,6 +115,8 @@ namespace Norrilin.Stubs.Phone
 
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
+            if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
+                throw new HttpRequestException("Network is unreachable");
             Interlocked.Increment(ref _inFlight);
             try
             {

@@ -2,7 +2,8 @@
  * The product catalogue's answers: the search configurations (types with their installations,
  * temperatures, component and SiC percentage ranges, grain sizes, product names) and the search,
  * either by name (exact or partial, the name arriving URL-encoded) or by characteristics, each
- * filter applying only when it is set. Range keys read "min-max" in percent.
+ * filter applying only when it is set (the grain size only to products that have one). Range
+ * keys read "min-max" in percent.
  */
 using System.Globalization;
 using System.Net;
@@ -97,7 +98,8 @@ namespace Norrilin.Stubs.Server
                 if (special.AbrasionResistant && !(bool)p["abrasionResistant"]!) return false;
                 if (special.LiquidAluminiumContact && !(bool)p["liquidAluminium"]!) return false;
                 if (special.QuickDry && !(bool)p["quickDry"]!) return false;
-                if (!string.IsNullOrEmpty(special.GrainSize) && (string?)p["grainSize"] != special.GrainSize) return false;
+                // Shaped products (bricks, boards, blocks) have no grain size: the choice leaves them in.
+                if (!string.IsNullOrEmpty(special.GrainSize) && p["grainSize"] != null && (string?)p["grainSize"] != special.GrainSize) return false;
             }
 
             var elements = s.ProductElements;

@@ -9,7 +9,8 @@
  * Every JSON answer reads {"success": bool, "data": ..., "message": string}. Calls that the app
  * makes through its authenticated repository need a live "Authorization: Bearer <token>" session
  * (opened by login, ended by logout) and are refused with HTTP 401 without one. Mails and contact
- * messages are appended as JSON lines to files in the outbox folder.
+ * messages are appended as JSON lines to files in the outbox folder, where the users and open
+ * sessions are kept too (accounts.json).
  *
  * Usage: dotnet run --project stubs/Server -- [--port N | --urls URL] [--outbox DIR] [--data DIR]
  * It listens on 127.0.0.1:5080 when neither --port nor --urls is given.

@@ -1,8 +1,9 @@
 /*
  * What the stand-in server knows and keeps: the data files read at start (users, form choices,
  * products, documents, videos, thermal-calculator settings, contact configuration), the users
- * registered and the sessions opened while it runs (in memory only), the PDFs it can serve, and
- * the outbox where every mail and contact message is appended as one JSON line.
+ * registered and the sessions opened, kept in the outbox folder (accounts.json) and read back at
+ * the next start, the PDFs it can serve, and the outbox where every mail and contact message is
+ * appended as one JSON line.
  */
 using System.Globalization;
 using System.Net;
@@ -50,13 +51,14 @@ namespace Norrilin.Stubs.Server
         public const string DocsHost = "https://docs.example";
         public const string MailsFile = "mails.jsonl";
         public const string ContactsFile = "contacts.jsonl";
+        public const string AccountsFile = "accounts.json";
 
         static readonly JsonSerializerOptions FileOptions = new() { PropertyNameCaseInsensitive = true };
         static readonly JsonSerializerOptions LineOptions = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         readonly object _gate = new();
         readonly List<User> _users;
-        readonly Dictionary<string, string> _sessions = new();
+        readonly Dictionary<string, string> _sessions;
         readonly Dictionary<string, Func<byte[]>> _pdfs = new(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, byte[]> _pdfCache = new(StringComparer.OrdinalIgnoreCase);
         int _nextUserNumber;
@@ -73,7 +75,12 @@ namespace Norrilin.Stubs.Server
         public Store(string dataDir, string outboxDir)
         {
             OutboxDir = outboxDir;
-            _users = JsonSerializer.Deserialize<List<User>>(File.ReadAllText(Path.Combine(dataDir, "users.json")), FileOptions)!;
+            var saved = Path.Combine(outboxDir, AccountsFile);
+            var accounts = File.Exists(saved)
+                ? JsonSerializer.Deserialize<Accounts>(File.ReadAllText(saved), FileOptions)!
+                : new Accounts { Users = JsonSerializer.Deserialize<List<User>>(File.ReadAllText(Path.Combine(dataDir, "users.json")), FileOptions)! };
+            _users = accounts.Users;
+            _sessions = accounts.Sessions;
             ProfileConfig = Read(dataDir, "profile-config.json").AsObject();
             ContactConfig = Read(dataDir, "contact-config.json").AsObject();
             ProductsData = Read(dataDir, "products.json").AsObject();
@@ -129,6 +136,7 @@ namespace Norrilin.Stubs.Server
                     return null;
                 var token = Convert.ToHexString(RandomNumberGenerator.GetBytes(24)).ToLowerInvariant();
                 _sessions[token] = user.NorrilinId;
+                SaveAccounts();
                 return (user, token);
             }
         }
@@ -154,7 +162,10 @@ namespace Norrilin.Stubs.Server
         public void SignOut(string token)
         {
             lock (_gate)
+            {
                 _sessions.Remove(token);
+                SaveAccounts();
+            }
         }
 
         /// <summary>
@@ -169,6 +180,7 @@ namespace Norrilin.Stubs.Server
                 user.NorrilinId = "NR-" + _nextUserNumber++;
                 user.Password = NewPassword();
                 _users.Add(user);
+                SaveAccounts();
                 return true;
             }
         }
@@ -185,7 +197,26 @@ namespace Norrilin.Stubs.Server
         public T Change<T>(Func<T> change)
         {
             lock (_gate)
-                return change();
+            {
+                var result = change();
+                SaveAccounts();
+                return result;
+            }
+        }
+
+        class Accounts
+        {
+            public List<User> Users { get; set; } = new();
+            public Dictionary<string, string> Sessions { get; set; } = new();
+        }
+
+        /// <summary>
+        /// Writes the users and the open sessions to the outbox folder; called under the store's lock.
+        /// </summary>
+        void SaveAccounts()
+        {
+            Directory.CreateDirectory(OutboxDir);
+            File.WriteAllText(Path.Combine(OutboxDir, AccountsFile), JsonSerializer.Serialize(new Accounts { Users = _users, Sessions = _sessions }));
         }
 
         #endregion

@@ -24,8 +24,8 @@ namespace Norrilin.Tests
 
         private static string NewEmail() => $"new.{Guid.NewGuid():N}@customer.example";
 
-        private static string MailedPassword(string email) =>
-            File.ReadAllLines(Path.Combine(Phone.Outbox, "mails.jsonl")).Select(l => JsonDocument.Parse(l).RootElement)
+        private static string MailedPassword(string email, string outbox = null) =>
+            File.ReadAllLines(Path.Combine(outbox ?? Phone.Outbox, "mails.jsonl")).Select(l => JsonDocument.Parse(l).RootElement)
                 .Last(m => m.GetProperty("kind").GetString() == "registration" && m.GetProperty("to").GetString() == email)
                 .GetProperty("password").GetString();
 
@@ -158,6 +158,26 @@ namespace Norrilin.Tests
             Assert.Contains("[alert] Profile update: Successful profile update!", phone.Screen.Do("press UpdateProfileCommand"));
             phone.Screen.Do("menu");
             Assert.Contains("entry FirstNameInput: Cornelius", phone.Screen.Do("item MenuItems 6"));
+        }
+
+        [Fact]
+        public void ARegisteredUserAndTheirSessionOutliveRestartsOfTheServers()
+        {
+            var outbox = Path.Combine(Path.GetTempPath(), "norrilin-restart-" + Guid.NewGuid().ToString("N"));
+            var data = Path.Combine(outbox, "phone");
+            var email = NewEmail();
+            using (var client = new HttpClient(new PhoneHost(Norrilin.Stubs.Phone.Program.StartServer(outbox), data).Http, false))
+                Task.Run(() => client.PostAsync(Portal + "api-user&action=register", new StringContent(
+                    $"{{\"firstName\":\"Neil\",\"email\":\"{email}\",\"company\":\"Kilns Inc\",\"country\":\"GB\"}}"))).Wait();
+
+            var phone = new PhoneHost(Norrilin.Stubs.Phone.Program.StartServer(outbox), data);
+            Assert.Contains("list HomeMenuItems:", SignIn(phone, email, MailedPassword(email, outbox)));
+            phone = new PhoneHost(Norrilin.Stubs.Phone.Program.StartServer(outbox), data);
+            phone.Screen.Do("menu");
+
+            var profile = phone.Screen.Do("item MenuItems 6");
+            Assert.Contains($"entry EmailInput: {email}", profile);
+            Assert.Contains("entry FirstNameInput: Neil", profile);
         }
 
         [Fact]

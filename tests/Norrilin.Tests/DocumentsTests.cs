@@ -181,6 +181,21 @@ namespace Norrilin.Tests
             Assert.Empty(StoredFiles());
         }
 
+        [Fact]
+        public void OfflineAnOpenDocumentsPageLoadsDownloadsAndMailsNothing()
+        {
+            var phone = Documents();
+            phone.Screen.Do("offline");
+
+            var screen = phone.Screen.Do("press LoadMoreCommand");
+            Assert.DoesNotContain("Title[20]", screen);
+            Assert.Contains("[alert] Error: The document could not be downloaded. Please try again later. (OK)", Download(phone, 0, 0));
+            phone.Screen.Do("pick LanguagePicker[1] 0");
+            Assert.Contains("[alert] Error: Network is unreachable (OK)", phone.Screen.Do("press SendToMailCommand[1]"));
+            Assert.Empty(StoredFiles());
+            Assert.False(Directory.Exists(DocumentsFolder()) && Directory.GetFiles(DocumentsFolder()).Any());
+        }
+
         private static PhoneHost MyDownloadsOfflineWithTwoDocuments()
         {
             var phone = Documents();

@@ -56,7 +56,7 @@ namespace Norrilin.Tests
         }
 
         [Fact]
-        public void OfflineDisablesAndDimsAllButMyDownloadsAndContactsUntilBackOnline()
+        public void OfflineDisablesAndDimsAllButMyDownloadsUntilBackOnline()
         {
             var phone = Phone.SignedIn();
             try
@@ -67,18 +67,20 @@ namespace Norrilin.Tests
                 Assert.Contains("button TappedCommand[3]: Thermal calculator (disabled)", home);
                 Assert.Contains("button TappedCommand[4]: Contacts\n", home);
                 var tiles = HomeContent.Children.OfType<HomeButton>().Select(t => System.Math.Round(t.Opacity, 1));
-                Assert.Equal(new[] { 1, 0.3, 0.3, 0.3, 0.3, 1 }, tiles);
+                Assert.Equal(new[] { 1, 0.3, 0.3, 0.3, 0.3, 0.3 }, tiles);
                 var rows = HomeContent.Children.OfType<ListView>().Single().TemplatedItems.Select(c => ((ViewCell)c).View.Opacity);
                 Assert.Equal(new[] { 1, 0.3, 0.3, 0.3, 1 }, rows);
                 Assert.Contains("! Videos is disabled", phone.Screen.Do("press Videos"));
+                Assert.Contains("! Contacts is disabled", phone.Screen.Do("press Contacts"));
 
                 var menu = phone.Screen.Do("menu");
                 Assert.Contains("  [0]\n", menu);
                 Assert.Contains("  [2] (disabled)", menu);
-                Assert.Contains("  [5]\n", menu);
+                Assert.Contains("  [5] (disabled)", menu);
                 Assert.Contains("  [7] (disabled)", menu);
                 Assert.Contains("! MenuItems 2 is disabled", phone.Screen.Do("item MenuItems 2"));
-                Assert.StartsWith("== Contacts ==", phone.Screen.Do("item MenuItems 5"));
+                Assert.Contains("! MenuItems 5 is disabled", phone.Screen.Do("item MenuItems 5"));
+                Assert.StartsWith("== My Downloads ==", phone.Screen.Do("item MenuItems 0"));
 
                 phone.Screen.Do("menu");
                 Assert.DoesNotContain("(disabled)", phone.Screen.Do("online"));
@@ -117,10 +119,9 @@ namespace Norrilin.Tests
             Assert.Contains("link: https://www.youtube.com/embed/Dem0Cast1ng\n", player);
             Assert.Equal(2, StackDepth);
             phone.Screen.Do("back");
-            var notEmbedded = phone.Screen.Do("item ListItems 1");
-            Assert.StartsWith("== Gunning in a rotary kiln ==", notEmbedded);
-            Assert.Contains("web webView: \n", notEmbedded);
-            Assert.DoesNotContain("link:", notEmbedded);
+            player = phone.Screen.Do("item ListItems 1");
+            Assert.StartsWith("== Gunning in a rotary kiln ==", player);
+            Assert.Contains("link: https://www.youtube.com/embed/DemoGunn1ng\n", player);
 
             phone.Screen.Do("back");
             phone.Screen.Do("press ToggleFiltersCommand");

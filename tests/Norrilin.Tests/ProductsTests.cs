@@ -132,6 +132,20 @@ namespace Norrilin.Tests
         }
 
         [Fact]
+        public void ProductsWithoutAGrainSizeAreFoundWhicheverGrainSizeIsChosen()
+        {
+            var phone = Products();
+            Characteristics(phone, "3", "0", "0");
+            phone.Screen.Do("toggle SearchProductDontKnowMainComponents");
+            phone.Screen.Do("pick SearchProductSpecialCharacteristicsGrainSize 2");
+
+            var screen = phone.Screen.Do("press SearchCommand");
+            Assert.Contains("label Title[0]: Demo Brick DB-42 Fireclay", screen);
+            Assert.Contains("label Title[2]: Demo Brick DB-66 Cr", screen);
+            Assert.DoesNotContain("Title[3]", screen);
+        }
+
+        [Fact]
         public void TheCharacteristicsAppearInOrderAndTheSearchButtonOnlyWhenComplete()
         {
             var phone = Products();
@@ -165,7 +179,7 @@ namespace Norrilin.Tests
         }
 
         [Fact]
-        public void MoreThan20ResultsSetTheTooManyFlagAndAFewerClearIt()
+        public void MoreThan20ResultsSetTheTooManyFlagAndFewerOrNoneClearIt()
         {
             var phone = Products();
 
@@ -178,6 +192,15 @@ namespace Norrilin.Tests
             phone.Screen.Do("type SearchTitleText Demo Trial");
             screen = phone.Screen.Do("press SearchCommand");
             Assert.Contains("label Title[9]: Demo Trial Block DT-9", screen);
+            Assert.DoesNotContain("Too many results", screen);
+
+            phone.Screen.Do("press ToggleFiltersCommand");
+            phone.Screen.Do("type SearchTitleText Demo");
+            Assert.Contains("Too many results", phone.Screen.Do("press SearchCommand"));
+            phone.Screen.Do("press ToggleFiltersCommand");
+            phone.Screen.Do("type SearchTitleText zirconium");
+            screen = phone.Screen.Do("press SearchCommand");
+            Assert.Contains("No product matches your search.", screen);
             Assert.DoesNotContain("Too many results", screen);
         }
 

@@ -100,6 +100,7 @@ namespace Norrilin.Core.Pages.Home
             BtnVideosActive.Value = state;
             BtnProductSearchActive.Value = state;
             BtnThermalCalculatorActive.Value = state;
+            BtnContactUsActive.Value = state;
 
             if (HomeMenuItems != null && HomeMenuItems.Count() > 0)
             {

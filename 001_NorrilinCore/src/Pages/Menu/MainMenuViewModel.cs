@@ -49,7 +49,7 @@ namespace Norrilin.Core.Pages.Menu
                 new MenuItemModel("Videos".ToUpper(), "icon_video", false, () => new VideosView()),
                 new MenuItemModel("Product Search".ToUpper(), "icon_products", false, () => new ProductsView()),
                 new MenuItemModel("Thermal Calculator".ToUpper(), "icon_calculator", false, () => new ThermalCalculatorConditionView()),
-                new MenuItemModel("Contact Us".ToUpper(), "icon_contacts", true, () => new ContactsView()),
+                new MenuItemModel("Contact Us".ToUpper(), "icon_contacts", false, () => new ContactsView()),
                 new MenuItemModel("My Profile".ToUpper(), "icon_profile", false, ()=>new MyProfileView()),
                 new MenuItemModel("Logout".ToUpper(), "icon_logout", false, () => new LoginView(), true, async () => {
                     var _userSettings = IoC.Container.Resolve<IUserSettings>();

@@ -320,6 +320,7 @@ namespace Norrilin.Core.Pages.Products
                 else
                 {
                     NoResultsVisible.Value = true;
+                    TooMuchResultsReturned.Value = false;
                 }
 
                 if (!String.IsNullOrWhiteSpace(searchTask.ErrorMessage))
