@@ -108,10 +108,16 @@ namespace SQLiteNetExtensionsAsync.Extensions
             return c.GetMapping(element.GetType()).PK.GetValue(element);
         }
 
-        static List<object> StoredChildren(SQLiteConnection c, Relation relation, object parentKey)
+        /// <summary>The child's table and the column of its foreign key.</summary>
+        static (TableMapping map, string column) ChildTable(SQLiteConnection c, Relation relation)
         {
             var map = c.GetMapping(relation.ChildType);
-            var column = map.FindColumnWithPropertyName(relation.ForeignKey.Name).Name;
+            return (map, map.FindColumnWithPropertyName(relation.ForeignKey.Name).Name);
+        }
+
+        static List<object> StoredChildren(SQLiteConnection c, Relation relation, object parentKey)
+        {
+            var (map, column) = ChildTable(c, relation);
             return c.Query(map, $"select * from \"{map.TableName}\" where \"{column}\" = ?", parentKey);
         }
 
@@ -136,23 +142,16 @@ namespace SQLiteNetExtensionsAsync.Extensions
             foreach (var relation in RelationsOf(element.GetType()))
             {
                 var children = ((IEnumerable)relation.List.GetValue(element))?.Cast<object>().ToList() ?? new List<object>();
-                var map = c.GetMapping(relation.ChildType);
-                var column = map.FindColumnWithPropertyName(relation.ForeignKey.Name).Name;
-                var kept = new List<object>();
+                var (map, column) = ChildTable(c, relation);
+                c.Execute($"update \"{map.TableName}\" set \"{column}\" = null where \"{column}\" = ?", key);
                 foreach (var child in children)
                 {
                     relation.ForeignKey.SetValue(child, key);
                     if (recursive && relation.Cascade.HasFlag(CascadeOperation.CascadeInsert))
                         Save(c, child, replace, true);
-                    kept.Add(KeyOf(c, child));
+                    else
+                        c.Execute($"update \"{map.TableName}\" set \"{column}\" = ? where \"{map.PK.Name}\" = ?", key, KeyOf(c, child));
                 }
-
-                var unlink = $"update \"{map.TableName}\" set \"{column}\" = null where \"{column}\" = ?";
-                if (kept.Count > 0)
-                    unlink += $" and \"{map.PK.Name}\" not in ({string.Join(",", kept.Select(_ => "?"))})";
-                c.Execute(unlink, new[] { key }.Concat(kept).ToArray());
-                foreach (var childKey in kept)
-                    c.Execute($"update \"{map.TableName}\" set \"{column}\" = ? where \"{map.PK.Name}\" = ?", key, childKey);
             }
         }
 

@@ -36,6 +36,13 @@ namespace Norrilin.Tests
             return phone.Screen.Do("press LoginCommand");
         }
 
+        private static void RegisterThroughThePortal(PhoneHost phone, string email)
+        {
+            using (var client = new HttpClient(phone.Http, false))
+                Task.Run(() => client.PostAsync(Portal + "api-user&action=register", new StringContent(
+                    $"{{\"firstName\":\"Neil\",\"email\":\"{email}\",\"company\":\"Kilns Inc\",\"country\":\"GB\",\"mainIndustry\":\"glass\"}}"))).Wait();
+        }
+
         private static HttpStatusCode ProfileStatus(PhoneHost phone, string token)
         {
             using (var client = new HttpClient(phone.Http, false))
@@ -142,9 +149,7 @@ namespace Norrilin.Tests
         {
             var phone = Phone.Start();
             var email = NewEmail();
-            using (var client = new HttpClient(phone.Http, false))
-                Task.Run(() => client.PostAsync(Portal + "api-user&action=register", new StringContent(
-                    $"{{\"firstName\":\"Neil\",\"email\":\"{email}\",\"company\":\"Kilns Inc\",\"country\":\"GB\",\"mainIndustry\":\"glass\"}}"))).Wait();
+            RegisterThroughThePortal(phone, email);
             SignIn(phone, email, MailedPassword(email));
             phone.Screen.Do("menu");
 
@@ -166,9 +171,7 @@ namespace Norrilin.Tests
             var outbox = Path.Combine(Path.GetTempPath(), "norrilin-restart-" + Guid.NewGuid().ToString("N"));
             var data = Path.Combine(outbox, "phone");
             var email = NewEmail();
-            using (var client = new HttpClient(new PhoneHost(Norrilin.Stubs.Phone.Program.StartServer(outbox), data).Http, false))
-                Task.Run(() => client.PostAsync(Portal + "api-user&action=register", new StringContent(
-                    $"{{\"firstName\":\"Neil\",\"email\":\"{email}\",\"company\":\"Kilns Inc\",\"country\":\"GB\"}}"))).Wait();
+            RegisterThroughThePortal(new PhoneHost(Norrilin.Stubs.Phone.Program.StartServer(outbox), data), email);
 
             var phone = new PhoneHost(Norrilin.Stubs.Phone.Program.StartServer(outbox), data);
             Assert.Contains("list HomeMenuItems:", SignIn(phone, email, MailedPassword(email, outbox)));
