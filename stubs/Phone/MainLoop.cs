@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace Norrilin.Stubs.Phone
 {
@@ -15,6 +16,7 @@ namespace Norrilin.Stubs.Phone
 
         private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
         private Thread _thread;
+        private int _working;
 
         public bool IsMainThread => Thread.CurrentThread == _thread;
 
@@ -44,6 +46,23 @@ namespace Norrilin.Stubs.Phone
 
         public void Invoke(Action action) => Post(_ => action(), null);
 
+        /// <summary>Runs a piece of the main thread's work (a posted action, a typed command).</summary>
+        public void Work(Action action)
+        {
+            Interlocked.Increment(ref _working);
+            try { action(); }
+            finally { Interlocked.Decrement(ref _working); }
+        }
+
+        /// <summary>Completes once the main thread has finished the work it is doing: a phone's
+        /// network answers later than the UI thread sets up the page that asked. On the main
+        /// thread itself, that work is done already.</summary>
+        public async Task BetweenWork()
+        {
+            while (!IsMainThread && Volatile.Read(ref _working) > 0)
+                await Task.Delay(5).ConfigureAwait(false);
+        }
+
         /// <summary>Runs posted work until the phone has been quiet (no work, no request, no
         /// loading message) for a moment, or the timeout passes.</summary>
         public void RunUntilIdle(Func<bool> busy, int quietMs = 300, int timeoutMs = 30000)
@@ -54,7 +73,7 @@ namespace Norrilin.Stubs.Phone
             {
                 if (_queue.TryTake(out var action, 20))
                 {
-                    action();
+                    Work(action);
                     quietSince = Environment.TickCount64;
                 }
                 else if (busy())

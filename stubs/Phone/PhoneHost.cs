@@ -34,7 +34,7 @@ namespace Norrilin.Stubs.Phone
 
             Loop = MainLoop.Instance;
             Loop.Attach();
-            Http = new RedirectHandler(new Uri(serverUrl));
+            Http = new RedirectHandler(new Uri(serverUrl), Loop);
             Platform = new PlatformServices(Loop, Http);
             Device.PlatformServices = Platform;
             Device.Info = new PhoneDeviceInfo();
@@ -99,16 +99,19 @@ namespace Norrilin.Stubs.Phone
         }
     }
 
-    /// <summary>Sends each request to the server stand-in, keeping its path and query; while the
-    /// phone is offline, fails it as a phone with no network does.</summary>
+    /// <summary>Sends each request to the server stand-in, keeping its path and query, and answers
+    /// once the main thread is between two pieces of work; while the phone is offline, fails it as
+    /// a phone with no network does.</summary>
     public class RedirectHandler : DelegatingHandler
     {
         private readonly Uri _server;
+        private readonly MainLoop _loop;
         private int _inFlight;
 
-        public RedirectHandler(Uri server) : base(new HttpClientHandler())
+        public RedirectHandler(Uri server, MainLoop loop) : base(new HttpClientHandler())
         {
             _server = server;
+            _loop = loop;
         }
 
         public int InFlight => _inFlight;
@@ -122,7 +125,9 @@ namespace Norrilin.Stubs.Phone
             {
                 request.Headers.TryAddWithoutValidation("X-Original-Host", request.RequestUri.Host);
                 request.RequestUri = new Uri(_server, request.RequestUri.PathAndQuery);
-                return await base.SendAsync(request, cancellationToken);
+                var response = await base.SendAsync(request, cancellationToken);
+                await _loop.BetweenWork();
+                return response;
             }
             finally
             {

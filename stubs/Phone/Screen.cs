@@ -69,7 +69,8 @@ namespace Norrilin.Stubs.Phone
         /// <summary>Runs one typed command and answers the screen after it.</summary>
         public string Do(string line)
         {
-            var error = Run(line.Trim());
+            string error = null;
+            _host.Loop.Work(() => error = Run(line.Trim()));
             _host.RunUntilIdle();
             return (error == null ? "" : $"! {error}\n") + Render();
         }
