@@ -4,6 +4,7 @@ using Norrilin.Core.Controls;
 using Norrilin.Core.Pages.Videos;
 using Norrilin.Core.Services;
 using Norrilin.Stubs.Phone;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -151,6 +152,31 @@ namespace Norrilin.Tests
         }
 
         [Fact]
+        public void VideoPlayerSizesTheVideoToTheLaidOutPageInAnyLocaleAndElseToTheView()
+        {
+            var phone = Phone.SignedIn();
+            var pages = new MediaPlayerWebView[2];
+            var culture = CultureInfo.CurrentCulture;
+            phone.Loop.Invoke(() =>
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                pages[0] = new MediaPlayerWebView("https://youtu.be/Xy9", "Clip");
+                pages[0].Layout(new Rectangle(0, 0, 411.5, 683.5));
+                IoC.Container.Resolve<INavigationService>().Push(pages[0]);
+            });
+            phone.RunUntilIdle();
+            phone.Loop.Invoke(() =>
+            {
+                CultureInfo.CurrentCulture = culture;
+                IoC.Container.Resolve<INavigationService>().Push(pages[1] = new MediaPlayerWebView("https://youtu.be/Xy9", "Clip"));
+            });
+            phone.RunUntilIdle();
+            string Html(ContentPage page) => ((HtmlWebViewSource)page.FindByName<WebView>("webView").Source).Html;
+            Assert.Contains("width=\"411.5\" height=\"683.5\"", Html(pages[0]));
+            Assert.Contains("width=\"100%\" height=\"100%\"", Html(pages[1]));
+        }
+
+        [Fact]
         public void LegalShowsTheFirstBundledTextAndTheChosenOne()
         {
             var phone = Phone.SignedIn();
@@ -202,6 +228,25 @@ namespace Norrilin.Tests
             Assert.Equal("GB", kept.GetProperty("country").GetString());
             Assert.Equal("aluminium", kept.GetProperty("industry").GetString());
             Assert.Equal("technical", kept.GetProperty("type_of_question").GetString());
+        }
+
+        [Theory]
+        [InlineData("NO", "ms", "selected: -", "Ms.")]
+        [InlineData("GB", "dr", "selected: United Kingdom", "-")]
+        public void ContactsFillTheNameWhenTheUsersCountryOrTitleIsNotListed(string country, string gender, string countryShown, string titleShown)
+        {
+            var phone = Phone.SignedIn();
+            var settings = IoC.Container.Resolve<IUserSettings>();
+            var user = settings.GetUser();
+            user.Country = country;
+            user.Gender = gender;
+            settings.SetUser(user);
+
+            var contacts = phone.Screen.Do("press Contacts");
+            Assert.Contains("entry FirstName: Ada", contacts);
+            Assert.Contains("entry LastName: Tester", contacts);
+            Assert.EndsWith(countryShown, contacts.Split('\n').First(l => l.StartsWith("picker SelectedCountry")));
+            Assert.EndsWith($"selected: {titleShown}", contacts.Split('\n').First(l => l.StartsWith("picker SelectedTitle")));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using Norrilin.Stubs.Phone;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xamarin.Forms;
 using Xunit;
@@ -225,6 +226,25 @@ namespace Norrilin.Tests
 
             screen = MyDownloadsOfType(phone, 3);
             Assert.Contains("label Title[0]: Demo Gun Mix DG-50\nlabel Category[0]: TECHNICAL DATA SHEET", screen);
+        }
+
+        [Fact]
+        public void ADetailWhoseDataSheetsCannotBeLoadedStopsItsIndicatorAndSaysWhy()
+        {
+            var phone = Products();
+            phone.Screen.Do("type SearchTitleText DG-50");
+            phone.Screen.Do("press SearchCommand");
+            try
+            {
+                phone.Screen.Do("offline");
+                Assert.Contains("[alert] Error: ", phone.Screen.Do("item Products 0"));
+                var content = (StackLayout)((ContentPage)Screen.CurrentPage).Content;
+                Assert.False(content.Children.OfType<ActivityIndicator>().Single().IsRunning);
+            }
+            finally
+            {
+                phone.Screen.Do("online");
+            }
         }
 
         [Fact]

@@ -27,6 +27,7 @@ namespace Norrilin.Core.Model.Menu
         {
             ImageSource?.Dispose();
             Title?.Dispose();
+            IsOfflineAvailable?.Dispose();
         }
     }
 }

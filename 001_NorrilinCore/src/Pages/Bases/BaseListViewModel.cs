@@ -54,7 +54,15 @@ namespace Norrilin.Core.Pages.Bases
         {
             _dialogsService.ShowLoading("Loading data...");
 
-            var items = await LoadListItems();
+            List<ListItemType> items = null;
+            try
+            {
+                items = await LoadListItems();
+            }
+            catch (Exception ex)
+            {
+                NoResultsViewMessage.Value = ex.Message;
+            }
 
             if (items != null && items.Count > 0)
             {

@@ -62,19 +62,24 @@ namespace Norrilin.Core.Pages.Bases
         {
             _dialogsService.ShowLoading("Loading field configurations...");
 
-            BaseResponseModel<UserProfileFormConfigurationsModel> userConfigurationsDTO = await _userDataService.GetProfileFormConfigurations(CancellationToken);
-
-            if (userConfigurationsDTO.IsSuccess)
+            try
             {
-                UserProfileFormConfigurationsModel userConfigurations = userConfigurationsDTO.Data;
+                BaseResponseModel<UserProfileFormConfigurationsModel> userConfigurationsDTO = await _userDataService.GetProfileFormConfigurations(CancellationToken);
 
-                Genders.AddRangeOnScheduler(userConfigurations.Genders);
-                Countries.AddRangeOnScheduler(userConfigurations.Countries);
-                Industries.AddRangeOnScheduler(userConfigurations.MainIndustries);
-                JobTypes.AddRangeOnScheduler(userConfigurations.JobTypes);
+                if (userConfigurationsDTO.IsSuccess)
+                {
+                    UserProfileFormConfigurationsModel userConfigurations = userConfigurationsDTO.Data;
+
+                    Genders.AddRangeOnScheduler(userConfigurations.Genders);
+                    Countries.AddRangeOnScheduler(userConfigurations.Countries);
+                    Industries.AddRangeOnScheduler(userConfigurations.MainIndustries);
+                    JobTypes.AddRangeOnScheduler(userConfigurations.JobTypes);
+                }
             }
-
-            _dialogsService.HideLoading();
+            finally
+            {
+                _dialogsService.HideLoading();
+            }
         }
 
         public override void Dispose()

@@ -49,6 +49,8 @@ namespace Norrilin.Core.Pages.Bases
             NoResultsVisible?.Dispose();
             NoResultsViewMessage?.Dispose();
             AnalyticsTitle?.Dispose();
+            CancellationTokenSource.Cancel();
+            CancellationTokenSource.Dispose();
         }
     }
 }

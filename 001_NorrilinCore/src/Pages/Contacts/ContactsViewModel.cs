@@ -76,7 +76,7 @@ namespace Norrilin.Core.Pages.Contacts
             CompanyPhone = SelectedCountry
                 .Select(x =>
                 {
-                    var oficina = Offices.Where(y => y.Countries.Contains(x.Key)).FirstOrDefault();
+                    var oficina = Offices.Where(y => x != null && y.Countries.Contains(x.Key)).FirstOrDefault();
                     if (oficina != null && Sectors != null)
                     {
                         SelectedSector.Value = null;
@@ -228,15 +228,15 @@ namespace Norrilin.Core.Pages.Contacts
             var user = _userSettingsService.GetUser();
             if (user != null && !string.IsNullOrEmpty(user.Country))
             {
-                var country = Countries.Where(x => x.Key == user.Country).First();
+                var country = Countries.Where(x => x.Key == user.Country).FirstOrDefault();
                 SelectedCountry.Value = country;
                 ContactFormCountry.Value = country;
-                SelectedSector.Value = Sectors.First();
+                SelectedSector.Value = Sectors.FirstOrDefault();
             }
 
             if (user != null && !string.IsNullOrWhiteSpace(user.Gender))
             {
-                var gender = Titles.Where(x => x.Key == user.Gender.ToLower()).First();
+                var gender = Titles.Where(x => x.Key == user.Gender.ToLower()).FirstOrDefault();
                 SelectedTitle.Value = gender;
             }
 
@@ -262,6 +262,7 @@ namespace Norrilin.Core.Pages.Contacts
 
         public override void Dispose()
         {
+            base.Dispose();
             Offices?.Dispose();
             Countries?.Dispose();
             Sectors?.Dispose();

@@ -257,7 +257,7 @@ namespace Norrilin.Core.Pages.Documents
         {
             if (SelectedLanguage.Value != null)
             {
-                var match = Item.LocalPdfs.Where(x => x.LanguageCode == SelectedLanguage.Value.Key)
+                var match = Item.LocalPdfs?.Where(x => x.LanguageCode == SelectedLanguage.Value.Key)
                                           .FirstOrDefault();
 
                 if (match != null)

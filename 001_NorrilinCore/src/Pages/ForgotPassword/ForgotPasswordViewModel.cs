@@ -60,7 +60,7 @@ namespace Norrilin.Core.Pages.ForgotPassword
             }
             else
             {
-                _dialogsService.Alert(result.ErrorMessage, "Forget password");
+                _dialogsService.Alert(result?.ErrorMessage, "Forget password");
             }
         }
 
@@ -69,6 +69,9 @@ namespace Norrilin.Core.Pages.ForgotPassword
             EmailInput?.Dispose();
             ResetPasswordCommand?.Dispose();
             _resetPasswordCommandSubscription?.Dispose();
+            BackToLoginCommand?.Dispose();
+            _backToLoginCommandSubscription?.Dispose();
+            base.Dispose();
         }
     }
 }

@@ -27,6 +27,11 @@ namespace Norrilin.Core.Pages.Home
         {
             base.OnParentSet();
 
+            if (!(ViewModel is null))
+            {
+                this.ViewModel.IsEnabled.PropertyChanged -= IsEnabledProperty_Changed;
+            }
+
             // If the context is not a HomeMenuItemViewModel, ViewModel becomes null and the
             // opacity stays at its default.
             this.ViewModel = this.BindingContext as HomeMenuItemViewModel;

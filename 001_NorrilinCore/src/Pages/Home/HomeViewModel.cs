@@ -121,6 +121,13 @@ namespace Norrilin.Core.Pages.Home
             BtnThermalCalculatorActive?.Dispose();
             BtnContactUsActive?.Dispose();
             CrossConnectivity.Current.ConnectivityChanged -= Connectivity_Changed;
+            foreach (var item in HomeMenuItems)
+            {
+                item.Dispose();
+            }
+            _goToScreenCommandSubscription?.Dispose();
+            GoToScreenCommand?.Dispose();
+            base.Dispose();
         }
     }
 }

@@ -86,7 +86,7 @@ namespace Norrilin.Core.Pages.Login
             }
             else
             {
-                _dialogsService.Alert(response.ErrorMessage, "Login");
+                _dialogsService.Alert(response?.ErrorMessage, "Login");
             }
         }
 

@@ -17,6 +17,10 @@ namespace Norrilin.Core.Pages.Menu
         {
             base.OnParentSet();
             
+            if (ViewModel != null)
+            {
+                ViewModel.IsEnabled.PropertyChanged -= IsEnabledProperty_Changed;
+            }
             ViewModel = BindingContext as MainMenuItemViewModel;
             if (ViewModel != null)
             {

@@ -117,6 +117,11 @@ namespace Norrilin.Core.Pages.Products
                 ProductDocuments.AddRangeOnScheduler(module);
                 LoadingDownloadsVisible.Value = false;
             }
+            else
+            {
+                LoadingDownloadsVisible.Value = false;
+                _dialogsService.Alert(result.ErrorMessage, "Error", "OK");
+            }
         }
 
         public override void Dispose()

@@ -54,6 +54,8 @@ namespace Norrilin.Core.Pages.Products
             AbrasionResistant?.Dispose();
             ContactWithLiquidAluminium?.Dispose();
             QuickDry?.Dispose();
+            ViewDetailsCommand?.Dispose();
+            _viewSubscription?.Dispose();
         }
     }
 }

@@ -323,7 +323,7 @@ namespace Norrilin.Core.Pages.Products
                     TooMuchResultsReturned.Value = false;
                 }
 
-                if (!String.IsNullOrWhiteSpace(searchTask.ErrorMessage))
+                if (!String.IsNullOrWhiteSpace(searchTask?.ErrorMessage))
                 {
                     NoResultsViewMessage.Value = searchTask.ErrorMessage;
                 }
@@ -425,6 +425,11 @@ namespace Norrilin.Core.Pages.Products
             _searchCommandSubscription?.Dispose();
             _switchSearchPannelCommandSubscription?.Dispose();
             _toggleFiltersCommandSubscription?.Dispose();
+            _autocompleteItemSelectCommandSubscription?.Dispose();
+            SearchProductGrainSizes?.Dispose();
+            SearchProductSiCPercentages?.Dispose();
+            AutocompleteProducts?.Dispose();
+            base.Dispose();
         }
 
         #endregion

@@ -139,6 +139,10 @@ namespace Norrilin.Core.Pages.Register
 
             RegisterCommand?.Dispose();
             _registerCommandSubscription?.Dispose();
+
+            GoLegalCommand?.Dispose();
+            _goLegalCommandSubscription?.Dispose();
+            TermsAccepted?.Dispose();
         }
     }
 }

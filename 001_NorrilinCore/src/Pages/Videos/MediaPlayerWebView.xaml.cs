@@ -3,12 +3,14 @@
  * around an iframe. The URL and title arrive through the constructor. The video is loaded only in
  * OnAppearing, each time the page appears. ParseVideoUrl reduces the URL to a provider name and a
  * video id. GetVideoHtml turns that pair into an iframe sized to the page's current width and
- * height. The page's base URL comes from the service registered in the container.
+ * height, or to the whole view while the page has no size yet. The page's base URL comes from the
+ * service registered in the container.
  */
 using Autofac;
 using Norrilin.Core.Services;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -37,7 +39,9 @@ namespace Norrilin.Core.Pages.Videos
             webView.Source = new HtmlWebViewSource()
             {
                 BaseUrl = IoC.Container.Resolve<IBaseUrlService>().Get(),
-                Html = GetVideoHtml(_videoUrl, Width.ToString(), Height.ToString())
+                Html = GetVideoHtml(_videoUrl,
+                                    Width > 0 ? Width.ToString(CultureInfo.InvariantCulture) : "100%",
+                                    Height > 0 ? Height.ToString(CultureInfo.InvariantCulture) : "100%")
             };
         }
 
