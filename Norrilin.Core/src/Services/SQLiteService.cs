@@ -64,13 +64,13 @@ namespace Norrilin.Core.Services
 
         /// <summary>
         /// When DatabasePath is read here, _DatabasePath is still null, so the getter's fallback
-        /// path is what gets passed to Database.InitializeDatabase; that object's path is then
+        /// path is what gets passed to InitializeDatabase; that object's path is then
         /// stored.
         /// </summary>
         public SQLiteService()
         {
-            var dbPath = new InitializeDatabase(this.DatabasePath);
-            this._DatabasePath = dbPath.DatabasePath;
+            var database = new InitializeDatabase(this.DatabasePath);
+            this._DatabasePath = database.DatabasePath;
         }
 
         public async Task<bool> InsertOrUpdateAsync(UserDetails userDetails)

@@ -16,12 +16,12 @@ namespace Norrilin.Core.Pages.Contacts
 
             Title = "Contacts";
 
-            var cs = IoC.Container.Resolve<IContactsConfigurationService>();
-            var contacts = IoC.Container.Resolve<IContactsService>();
+            var contactsConfigurationService = IoC.Container.Resolve<IContactsConfigurationService>();
+            var contactsService = IoC.Container.Resolve<IContactsService>();
             var dialogsService = IoC.Container.Resolve<Acr.UserDialogs.IUserDialogs>();
-            var us = IoC.Container.Resolve<IUserSettings>();
+            var userSettings = IoC.Container.Resolve<IUserSettings>();
 
-            var vm = new ContactsViewModel(cs, contacts, dialogsService, us);
+            var vm = new ContactsViewModel(contactsConfigurationService, contactsService, dialogsService, userSettings);
             BindingContext = vm;
 
 

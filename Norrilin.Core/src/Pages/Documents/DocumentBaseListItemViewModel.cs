@@ -154,12 +154,12 @@ namespace Norrilin.Core.Pages.Documents
 
             if (!string.IsNullOrWhiteSpace(file))
             {
-                var _mailService = IoC.Container.Resolve<IMailDocumentsService>();
+                var mailService = IoC.Container.Resolve<IMailDocumentsService>();
 
                 var cts = new CancellationTokenSource();
                 var cancellationToken = cts.Token;
 
-                var response = await _mailService.SendMail(cancellationToken, new DocumentSendMailDtoModel
+                var response = await mailService.SendMail(cancellationToken, new DocumentSendMailDtoModel
                 {
                     Title = Item.Title,
                     File = file

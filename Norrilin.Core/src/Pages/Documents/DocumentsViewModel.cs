@@ -114,8 +114,7 @@ namespace Norrilin.Core.Pages.Documents
                 }
 
                 var items = new List<DocumentsListItemViewModel>();
-                var models = response.Data;
-                var data = await _documentsService.DocumentsWithCacheMatches(models);
+                var data = await _documentsService.DocumentsWithCacheMatches(response.Data);
                 if (data != null)
                 {
                     foreach (var item in data)

@@ -19,31 +19,31 @@ namespace Norrilin.Core.Pages.Home
         public IReactiveProperty<bool> IsOfflineAvailable { get; }
         public ReactiveCommand TappedCommand { get; }
 
-        public HomeMenuItemViewModel(HomeMenuItemDTOModel viewModel, INavigationService navigationService, bool isEnabled = true)
+        public HomeMenuItemViewModel(HomeMenuItemDTOModel menuItem, INavigationService navigationService, bool isEnabled = true)
         {
-            Title = viewModel.Title.ToReadOnlyReactiveProperty();
-            Text = viewModel.Text.ToReadOnlyReactiveProperty();
-            ImageSource = viewModel.ImageSource.ToReadOnlyReactiveProperty();
-            BtnTitle = viewModel.ButtonTitle.ToReadOnlyReactiveProperty();
-            IsOfflineAvailable = new ReactiveProperty<bool>(viewModel.IsOfflineAvailable.Value);
+            Title = menuItem.Title.ToReadOnlyReactiveProperty();
+            Text = menuItem.Text.ToReadOnlyReactiveProperty();
+            ImageSource = menuItem.ImageSource.ToReadOnlyReactiveProperty();
+            BtnTitle = menuItem.ButtonTitle.ToReadOnlyReactiveProperty();
+            IsOfflineAvailable = new ReactiveProperty<bool>(menuItem.IsOfflineAvailable.Value);
             IsEnabled = new ReactiveProperty<bool>();
             SetEnabled(isEnabled);
 
             TappedCommand = new ReactiveCommand();
             this._tappedSubscription = this.TappedCommand.Subscribe((x) =>
               {
-                  if (viewModel.SetAsRootPage)
+                  if (menuItem.SetAsRootPage)
                   {
-                      Application.Current.MainPage = new MasterDetailNavigationPage(viewModel.CreatePage());
+                      Application.Current.MainPage = new MasterDetailNavigationPage(menuItem.CreatePage());
                   }
                   else
                   {
-                      navigationService.ResetStack(viewModel.CreatePage());
+                      navigationService.ResetStack(menuItem.CreatePage());
                   }
 
-                  if (viewModel.OnCalled != null)
+                  if (menuItem.OnCalled != null)
                   {
-                      viewModel.OnCalled();
+                      menuItem.OnCalled();
                   }
               });
         }

@@ -35,9 +35,9 @@ namespace Norrilin.Core.Pages.Legal
             SelectedLegalDocumentHtmlSource = new ReactiveProperty<WebViewSource>();
             SelectedDocument = new ReactiveProperty<LegalItemModel>();
 
-            SelectedDocument.Subscribe(Item =>
+            SelectedDocument.Subscribe(item =>
             {
-                SelectedDocument.Value = Item;
+                SelectedDocument.Value = item;
 
                 InitializeSelectedLegalDocumentHtml(SelectedDocument.Value?.Content);
             });

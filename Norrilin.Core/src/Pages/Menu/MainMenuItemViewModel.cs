@@ -20,27 +20,27 @@ namespace Norrilin.Core.Pages.Menu
 
         public ReactiveCommand Tapped { get; }
 
-        public MainMenuItemViewModel(MenuItemModel viewModel,
+        public MainMenuItemViewModel(MenuItemModel menuItem,
                                      INavigationService navigationService,
                                      bool isEnabled=true)
         {
-            Title = viewModel.Title.ToReadOnlyReactiveProperty<string>();
-            IsOfflineAvailable = new ReactiveProperty<bool>(viewModel.IsOfflineAvailable.Value);
+            Title = menuItem.Title.ToReadOnlyReactiveProperty<string>();
+            IsOfflineAvailable = new ReactiveProperty<bool>(menuItem.IsOfflineAvailable.Value);
             IsEnabled = new ReactiveProperty<bool>();
             SetEnabled(isEnabled);
-            ImageSource = viewModel.ImageSource.ToReadOnlyReactiveProperty<string>();
+            ImageSource = menuItem.ImageSource.ToReadOnlyReactiveProperty<string>();
 
             Tapped = new ReactiveCommand();
             _tappedSubscription = Tapped.Subscribe((x) =>
             {
-                viewModel.OnCalled?.Invoke();
-                if (viewModel.SetAsRootPage)
+                menuItem.OnCalled?.Invoke();
+                if (menuItem.SetAsRootPage)
                 {
-                    Xamarin.Forms.Application.Current.MainPage = new MasterDetailNavigationPage(viewModel.CreatePage());
+                    Xamarin.Forms.Application.Current.MainPage = new MasterDetailNavigationPage(menuItem.CreatePage());
                 }
                 else
                 {
-                    navigationService.ResetStack(viewModel.CreatePage());
+                    navigationService.ResetStack(menuItem.CreatePage());
                 }
             });
         }

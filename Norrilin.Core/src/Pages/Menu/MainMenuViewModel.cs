@@ -52,10 +52,10 @@ namespace Norrilin.Core.Pages.Menu
                 new MenuItemModel("Contact Us".ToUpper(), "icon_contacts", false, () => new ContactsView()),
                 new MenuItemModel("My Profile".ToUpper(), "icon_profile", false, ()=>new MyProfileView()),
                 new MenuItemModel("Logout".ToUpper(), "icon_logout", false, () => new LoginView(), true, async () => {
-                    var _userSettings = IoC.Container.Resolve<IUserSettings>();
-                    var _profileDataService = IoC.Container.Resolve<IProfileDataService>();
-                    await _profileDataService.Logout(CancellationToken);
-                    _userSettings.RemoveUser();
+                    var userSettings = IoC.Container.Resolve<IUserSettings>();
+                    var profileDataService = IoC.Container.Resolve<IProfileDataService>();
+                    await profileDataService.Logout(CancellationToken);
+                    userSettings.RemoveUser();
                 })
             };
 

@@ -10,7 +10,7 @@ namespace Norrilin.Core.Pages.Menu
     {
         public MasterDetailWrapper()
         {
-            var mainMenuView = new MainMenuPage
+            var mainMenuPage = new MainMenuPage
             {
                 BackgroundColor = Color.FromHex("#f7f8fa")
             };
@@ -18,12 +18,12 @@ namespace Norrilin.Core.Pages.Menu
             switch (Device.RuntimePlatform)
             {
                 case Device.iOS:
-                    mainMenuView.Padding = new Thickness(0, 20, 0, 0);
+                    mainMenuPage.Padding = new Thickness(0, 20, 0, 0);
                     break;
             }
 
             Title = "Norrilin";
-            Master = mainMenuView;
+            Master = mainMenuPage;
             Detail = new MasterDetailNavigationPage(new HomeView());
 
             IsPresentedChanged +=

@@ -55,8 +55,7 @@ namespace Norrilin.Core.Pages.MyDocuments
 
             MessagingCenter.Subscribe<DeleteLocalFileMessage, DocumentItemModel>(this, AppConstant.DeleteMessageID, (sender, arg) =>
             {
-                var model = arg;
-                var itemToDelete = ListItems.Where(x => x.ID == model.Id).FirstOrDefault();
+                var itemToDelete = ListItems.Where(x => x.ID == arg.Id).FirstOrDefault();
                 if (!sender.HasRemainingfiles)
                 {
                     ListItems.Remove(itemToDelete);
@@ -127,7 +126,7 @@ namespace Norrilin.Core.Pages.MyDocuments
 
         protected async override Task<List<DocumentsListItemViewModel>> LoadListItems()
         {
-            var items = (IEnumerable<DocumentItemModel>)null;
+            IEnumerable<DocumentItemModel> items = null;
             if (!string.IsNullOrEmpty(SearchTitle.Value) || SelectedDocumentType.Value != null)
             {
                 items = await _documentsService.GetLocalDocuments(Page,

@@ -73,7 +73,7 @@ namespace Norrilin.Core.Pages.Products
 
             if (result.IsSuccess)
             {
-                var module = new System.Collections.Generic.List<DocumentBaseListItemViewModel>();
+                var documentViewModels = new System.Collections.Generic.List<DocumentBaseListItemViewModel>();
 
                 var documents = new System.Collections.Generic.List<DocumentItemModel>();
 
@@ -92,29 +92,28 @@ namespace Norrilin.Core.Pages.Products
                     {
                         storedDocumentType = Core.Utility.Enums.StoredDocumentType.InstallationGuideline;
                     }
-                    var x = new DocumentItemModel
+                    documents.Add(new DocumentItemModel
                     {
                         DocumentId = ID,
                         Title = Title.Value,
                         Category = d.ProductDocumentTitle,
                         StoredDocumentType = storedDocumentType,
                         Pdfs = d.Pdfs
-                    };
-                    documents.Add(x);
+                    });
                 }
 
                 var pdfList = await _documentsService.DocumentsWithCacheMatches(documents);
 
 
-                foreach (var i in pdfList)
+                foreach (var document in pdfList)
                 {
-                    var itemVM = new DocumentBaseListItemViewModel(i, _documentsService, _dialogsService, _navigationService, false);
+                    var itemVM = new DocumentBaseListItemViewModel(document, _documentsService, _dialogsService, _navigationService, false);
                     if (itemVM.Languages != null && itemVM.Languages.Count > 0)
                     {
-                        module.Add(itemVM);
+                        documentViewModels.Add(itemVM);
                     }
                 }
-                ProductDocuments.AddRangeOnScheduler(module);
+                ProductDocuments.AddRangeOnScheduler(documentViewModels);
                 LoadingDownloadsVisible.Value = false;
             }
             else

@@ -7,7 +7,7 @@ namespace Norrilin.Core.Pages.Products
 {
     public class ProductsListItemViewModel : IDisposable
     {
-        private readonly IDisposable _viewSubscription;
+        private readonly IDisposable _viewDetailsCommandSubscription;
         protected readonly ProductItemModel Item;
 
         protected INavigationService NavigationService;
@@ -36,7 +36,7 @@ namespace Norrilin.Core.Pages.Products
             QuickDry = new ReactiveProperty<bool>(source.QuickDry);
             Item = source;
             ViewDetailsCommand = new ReactiveCommand();
-            _viewSubscription = ViewDetailsCommand.Subscribe(ViewDetails);
+            _viewDetailsCommandSubscription = ViewDetailsCommand.Subscribe(ViewDetails);
         }
 
         private void ViewDetails(object param)
@@ -55,7 +55,7 @@ namespace Norrilin.Core.Pages.Products
             ContactWithLiquidAluminium?.Dispose();
             QuickDry?.Dispose();
             ViewDetailsCommand?.Dispose();
-            _viewSubscription?.Dispose();
+            _viewDetailsCommandSubscription?.Dispose();
         }
     }
 }

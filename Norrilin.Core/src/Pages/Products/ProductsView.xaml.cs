@@ -15,11 +15,11 @@ namespace Norrilin.Core.Pages.Products
         {
             InitializeComponent();
             Title = "Products";
-            var resolveService = IoC.Container.Resolve<IProductsDataService>();
+            var productsDataService = IoC.Container.Resolve<IProductsDataService>();
             var searchFilterService = IoC.Container.Resolve<IProductsSearchFiltersService>();
             var navigationService = IoC.Container.Resolve<INavigationService>();
             var dialogService = IoC.Container.Resolve<Acr.UserDialogs.IUserDialogs>();
-            var vm = new ProductsViewModel(searchFilterService, resolveService, navigationService, dialogService);
+            var vm = new ProductsViewModel(searchFilterService, productsDataService, navigationService, dialogService);
 
             BtnFilterByTitle.Pressed += this.FilterByTitleCommand;
             BtnFilterByCharacteristics.Pressed += this.FilterByCharacteristicsCommand;

@@ -85,13 +85,13 @@ namespace Norrilin.Core.Pages.Products
         #region Constructor
 
         public ProductsViewModel(IProductsSearchFiltersService productsSearchFiltersService,
-            IProductsDataService documentsService,
+            IProductsDataService productsDataService,
             INavigationService navigationService,
             IUserDialogs dialogsService)
         {
             _dialogsService = dialogsService;
             _productsSearchFiltersService = productsSearchFiltersService;
-            _productsDataService = documentsService;
+            _productsDataService = productsDataService;
             _navigationService = navigationService;
 
             SearchTabIndex = new ReactiveProperty<int>();
@@ -299,16 +299,16 @@ namespace Norrilin.Core.Pages.Products
 
             if (searchModel != null)
             {
-                var searchTask =
+                var searchResponse =
                     await _productsDataService.GetItemListByCriterias(searchModel, 0, 10, CancellationToken);
                 Products.Clear();
-                if (searchTask != null && searchTask.IsSuccess && searchTask.Data.Count() > 0)
+                if (searchResponse != null && searchResponse.IsSuccess && searchResponse.Data.Count() > 0)
                 {
-                    Products.AddRangeOnScheduler(searchTask.Data?.Select(x =>
+                    Products.AddRangeOnScheduler(searchResponse.Data?.Select(x =>
                         new ProductsListItemViewModel(x, _navigationService)));
 
                     NoResultsVisible.Value = false;
-                    if (searchTask.Data.Count() > 20)
+                    if (searchResponse.Data.Count() > 20)
                     {
                         TooMuchResultsReturned.Value = true;
                     }
@@ -323,9 +323,9 @@ namespace Norrilin.Core.Pages.Products
                     TooMuchResultsReturned.Value = false;
                 }
 
-                if (!String.IsNullOrWhiteSpace(searchTask?.ErrorMessage))
+                if (!String.IsNullOrWhiteSpace(searchResponse?.ErrorMessage))
                 {
-                    NoResultsViewMessage.Value = searchTask.ErrorMessage;
+                    NoResultsViewMessage.Value = searchResponse.ErrorMessage;
                 }
                 else
                 {

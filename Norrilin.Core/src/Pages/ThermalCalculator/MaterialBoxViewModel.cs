@@ -13,10 +13,10 @@ namespace Norrilin.Core.Pages.ThermalCalculator
     public class MaterialBoxViewModel : BaseViewModel
     {
 
-        private readonly IDisposable _showAutocompleteCommand;
-        private readonly IDisposable _refreshCommand;
-        private readonly IDisposable _sortUpCommand;
-        private readonly IDisposable _sortDownCommand;
+        private readonly IDisposable _showAutocompleteCommandSubscription;
+        private readonly IDisposable _refreshCommandSubscription;
+        private readonly IDisposable _sortUpCommandSubscription;
+        private readonly IDisposable _sortDownCommandSubscription;
         
          public event EventHandler<EventArgs> ShouldShowAutocompleteModal;
         public event EventHandler<TCBoxReorderEventArgs> ShouldSort;
@@ -62,16 +62,16 @@ namespace Norrilin.Core.Pages.ThermalCalculator
             Index = new ReactiveProperty<string>();
 
             ShowAutocompleteCommand = new ReactiveCommand();
-            _showAutocompleteCommand = ShowAutocompleteCommand.Subscribe(CallShow);
+            _showAutocompleteCommandSubscription = ShowAutocompleteCommand.Subscribe(CallShow);
 
             RefreshCommand = new ReactiveCommand();
-            _refreshCommand = RefreshCommand.Subscribe(CallRefresh);
+            _refreshCommandSubscription = RefreshCommand.Subscribe(CallRefresh);
 
             SortUpCommand = new ReactiveCommand();
-            _sortUpCommand = SortUpCommand.Subscribe(CallSortUp);
+            _sortUpCommandSubscription = SortUpCommand.Subscribe(CallSortUp);
 
             SortDownCommand = new ReactiveCommand();
-            _sortDownCommand = SortDownCommand.Subscribe(CallSortDown);
+            _sortDownCommandSubscription = SortDownCommand.Subscribe(CallSortDown);
 
         }
 
@@ -131,10 +131,10 @@ namespace Norrilin.Core.Pages.ThermalCalculator
 
         public override void Dispose()
         {
-            _showAutocompleteCommand?.Dispose();
-            _refreshCommand?.Dispose();
-            _sortUpCommand?.Dispose();
-            _sortDownCommand?.Dispose();
+            _showAutocompleteCommandSubscription?.Dispose();
+            _refreshCommandSubscription?.Dispose();
+            _sortUpCommandSubscription?.Dispose();
+            _sortDownCommandSubscription?.Dispose();
             InstallationMethods?.Dispose();
             Index?.Dispose();
             InstallationModeSlectorEnabled?.Dispose();

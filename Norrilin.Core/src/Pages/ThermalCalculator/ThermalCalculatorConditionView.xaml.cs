@@ -27,14 +27,14 @@ namespace Norrilin.Core.Pages.ThermalCalculator
 
             // Services come from the static container, so the page can be created with no
             // constructor arguments.
-            var _thermalCalculatorFiltersService = IoC.Container.Resolve<IThermalCalculatorFiltersService>();
-            var _navigationService = IoC.Container.Resolve<INavigationService>();
-            var _userDialogs = IoC.Container.Resolve<IUserDialogs>();
+            var thermalCalculatorFiltersService = IoC.Container.Resolve<IThermalCalculatorFiltersService>();
+            var navigationService = IoC.Container.Resolve<INavigationService>();
+            var userDialogs = IoC.Container.Resolve<IUserDialogs>();
 
             var viewModel = new ThermalCalculatorConditionViewModel(
-                _thermalCalculatorFiltersService,
-                _navigationService,
-                _userDialogs
+                thermalCalculatorFiltersService,
+                navigationService,
+                userDialogs
             );
 
             this.BindingContext = viewModel;

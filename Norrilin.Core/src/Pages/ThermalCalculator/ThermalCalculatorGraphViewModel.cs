@@ -62,27 +62,27 @@ namespace Norrilin.Core.Pages.ThermalCalculator
         async void SavePdf(object url)
         {
             var uri = new Uri(url.ToString());
-            var paras = HttpUtility.ParseQueryString(uri.Query);
+            var queryParameters = HttpUtility.ParseQueryString(uri.Query);
 
             var searchModel = new TCSearchDTOModel()
             {
-                ProjectName = paras["project_name"],
-                WallsType = paras["walls_type"],
-                OutsideSurface = paras["outside_surface"],
-                InsideCondition = paras["inside_condition"],
-                InsideTemperature = paras["inside_temp"],
-                OutsideTemperature = paras["outside_temp"],
-                Chart = paras["chart"],
+                ProjectName = queryParameters["project_name"],
+                WallsType = queryParameters["walls_type"],
+                OutsideSurface = queryParameters["outside_surface"],
+                InsideCondition = queryParameters["inside_condition"],
+                InsideTemperature = queryParameters["inside_temp"],
+                OutsideTemperature = queryParameters["outside_temp"],
+                Chart = queryParameters["chart"],
                 Version = 2
             };
-            var temp_comm_code = paras["commercialcode[]"].Split(',');
-            var temp_instalation_code = paras["installationMethod[]"].Split(',');
-            var temp_thick = paras["thickness[]"].Split(',');
+            var commercialCodes = queryParameters["commercialcode[]"].Split(',');
+            var installationMethods = queryParameters["installationMethod[]"].Split(',');
+            var thicknesses = queryParameters["thickness[]"].Split(',');
             var materials = new List<TCMaterialSearchDTOModel>();
             
-            for (var i = 0; i < temp_comm_code.Count(); i++)
+            for (var i = 0; i < commercialCodes.Count(); i++)
             {
-                materials.Add(new TCMaterialSearchDTOModel { CommercialCode = temp_comm_code[i], InstallationMethod = temp_instalation_code[i], Thickness = temp_thick[i] });
+                materials.Add(new TCMaterialSearchDTOModel { CommercialCode = commercialCodes[i], InstallationMethod = installationMethods[i], Thickness = thicknesses[i] });
             }
             searchModel.Materials = materials;
 

@@ -108,9 +108,7 @@ namespace Norrilin.Core.Pages.Videos
             var result = await this._videosService.GetItemList(this.Page, this.ItemsPerPage, cancellationToken: CancellationToken, queryParams: extraFields);
             if (result.IsSuccess && result.Data.Count() > 0)
             {
-                var items = result.Data?.Select(x => new VideosListItemViewModel(x, this._navigationService)).ToList();
-
-                return items;
+                return result.Data?.Select(x => new VideosListItemViewModel(x, this._navigationService)).ToList();
             }
 
             //Default error message

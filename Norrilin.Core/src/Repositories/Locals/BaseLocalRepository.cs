@@ -52,8 +52,8 @@ namespace Norrilin.Core.Repositories.Locals
 
             if (page != 0 && itemsPerPage != 0)
             {
-                var m = (page - 1) * itemsPerPage;
-                var offset = m > 0 ? m : 0;
+                var firstRow = (page - 1) * itemsPerPage;
+                var offset = firstRow > 0 ? firstRow : 0;
 
                 query.Append($" LIMIT {offset}, {itemsPerPage}");
             }
@@ -61,14 +61,10 @@ namespace Norrilin.Core.Repositories.Locals
             if (filterParameters == null)
                 filterParameters = new object[] { };
 
-            var queryText = query.ToString();
-
-            var items = await this
+            return await this
                 .AppSqLiteConnection
                 .Connection
-                .QueryAsync<TEntity>(queryText, filterParameters);
-
-            return items;
+                .QueryAsync<TEntity>(query.ToString(), filterParameters);
         }
 
         public virtual async Task<TEntity> GetAsync(Expression<Func<TEntity, bool>> expression)

@@ -37,8 +37,7 @@ namespace Norrilin.Core.Services.Authentication
                 // The service tries an update first and inserts only if no row matched, so signing
                 // in again with the same key refreshes the row; it yields true or throws, never
                 // false.
-                var didSignInLocal = await _sqliteService.InsertOrUpdateAsync(signInLocalRequest.UserDetails);
-                return didSignInLocal;
+                return await _sqliteService.InsertOrUpdateAsync(signInLocalRequest.UserDetails);
             }
             catch (Exception ex)
             {
@@ -62,8 +61,7 @@ namespace Norrilin.Core.Services.Authentication
                     return false;
 
                 // The service drops the entire UserDetails table rather than just this row.
-                var accountDeleted = await _sqliteService.DeleteUserDetailsAsync(account);
-                return accountDeleted;
+                return await _sqliteService.DeleteUserDetailsAsync(account);
             }
             catch (Exception ex)
             {

@@ -13,7 +13,7 @@ namespace Norrilin.Core.Services.Data
     public interface IProfileDataService : IBaseDataService<UserModel>
     {
         Task<BaseResponseModel<UserModel>> GetProfile(CancellationToken cancellationToken);
-        Task<BaseResponseModel<UserModel>> UpdateProfile(UserUpdateDTOModel userRegisterDtoModel, CancellationToken cancellationToken);
+        Task<BaseResponseModel<UserModel>> UpdateProfile(UserUpdateDTOModel userUpdateDtoModel, CancellationToken cancellationToken);
         Task<BaseResponseModel<List<object>>> Logout(CancellationToken cancellationToken);
 
     }

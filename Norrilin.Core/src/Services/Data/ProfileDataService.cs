@@ -30,9 +30,9 @@ namespace Norrilin.Core.Services.Data
             return RemoteRepository.GetAsync<UserModel>(CreateUrl(UrlConstant.Profile, new Dictionary<string, string>()), cancellationToken);
         }
 
-        public Task<BaseResponseModel<UserModel>> UpdateProfile(UserUpdateDTOModel userRegisterDtoModel, CancellationToken cancellationToken)
+        public Task<BaseResponseModel<UserModel>> UpdateProfile(UserUpdateDTOModel userUpdateDtoModel, CancellationToken cancellationToken)
         {
-            return RemoteRepository.PostAsync<UserModel>(UrlConstant.UpdateProfile, cancellationToken, userRegisterDtoModel);
+            return RemoteRepository.PostAsync<UserModel>(UrlConstant.UpdateProfile, cancellationToken, userUpdateDtoModel);
         }
 
         public Task<BaseResponseModel<List<object>>> Logout(CancellationToken cancellationToken)
