@@ -25,7 +25,7 @@ namespace Norrilin.Core.Pages.Contacts
             BindingContext = vm;
 
 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 CompanyEmailLabel.GestureRecognizers.Add(new TapGestureRecognizer
                 {
@@ -43,7 +43,7 @@ namespace Norrilin.Core.Pages.Contacts
         {
             this.DisposeBindingContext();
 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 CompanyEmailLabel?.GestureRecognizers.Clear();
                 CompanyPhoneLabel?.GestureRecognizers.Clear();

@@ -91,9 +91,9 @@ namespace Norrilin.Core.Pages.Documents
 
             SelectedLanguage.PropertyChanged += SelectedLanguage_PropertyChanged;
 
-            MessagingCenter.Subscribe<DownloadMessage, float>(this, $"DownloadProgress{source.Id.ToString()}",
+            MessagingCenter.Subscribe<DownloadMessage, float>(this, $"{DownloadMessage.DownloadProgress}{source.Id.ToString()}",
                DownloadProgress_Changed);
-            MessagingCenter.Subscribe<DownloadMessage, BaseResponseModel<string>>(this, $"DownloadCompleted{source.Id.ToString()}",
+            MessagingCenter.Subscribe<DownloadMessage, BaseResponseModel<string>>(this, $"{DownloadMessage.DownloadCompleted}{source.Id.ToString()}",
                DownloadComplete_Changed);
 
             SendToMailCommand = new ReactiveCommand();
@@ -192,11 +192,11 @@ namespace Norrilin.Core.Pages.Documents
                 await _documentsService.DownloadDocument(Item, SelectedLanguage.Value.Key,
                     progress =>
                     {
-                        MessagingCenter.Send<DownloadMessage, float>(new DownloadMessage(), $"DownloadProgress{Item.Id.ToString()}", progress);
+                        MessagingCenter.Send<DownloadMessage, float>(new DownloadMessage(), $"{DownloadMessage.DownloadProgress}{Item.Id.ToString()}", progress);
                     },
                     result =>
                     {
-                        MessagingCenter.Send<DownloadMessage, BaseResponseModel<string>>(new DownloadMessage(), $"DownloadCompleted{Item.Id.ToString()}", result);
+                        MessagingCenter.Send<DownloadMessage, BaseResponseModel<string>>(new DownloadMessage(), $"{DownloadMessage.DownloadCompleted}{Item.Id.ToString()}", result);
                     });
             }
         }
@@ -286,9 +286,9 @@ namespace Norrilin.Core.Pages.Documents
             _openSubscription?.Dispose();
             _removeSubscription?.Dispose();
             MessagingCenter.Unsubscribe<DownloadMessage, float>(this,
-               $"DownloadProgress{_id.ToString()}");
+               $"{DownloadMessage.DownloadProgress}{_id.ToString()}");
             MessagingCenter.Unsubscribe<DownloadMessage, BaseResponseModel<string>>(this,
-               $"DownloadCompleted{_id.ToString()}");
+               $"{DownloadMessage.DownloadCompleted}{_id.ToString()}");
         }
     }
 }

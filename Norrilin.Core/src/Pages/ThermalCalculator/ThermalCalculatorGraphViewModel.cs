@@ -107,8 +107,8 @@ namespace Norrilin.Core.Pages.ThermalCalculator
                         }
                     }
                 };
-                var downResponse = await _documentsService.DownloadDocument(GeneratedPdfDocument, "en", (obj) => { MessagingCenter.Send(new DownloadMessage(), $"DownloadProgress", obj); },
-                                                                            (obj) => { MessagingCenter.Send(new DownloadMessage(), $"DownloadCompleted", obj); });
+                var downResponse = await _documentsService.DownloadDocument(GeneratedPdfDocument, "en", (obj) => { MessagingCenter.Send(new DownloadMessage(), DownloadMessage.DownloadProgress, obj); },
+                                                                            (obj) => { MessagingCenter.Send(new DownloadMessage(), DownloadMessage.DownloadCompleted, obj); });
                 if (downResponse.IsSuccess)
                 {
                     PdfFilePath = _documentsService.GetStoredDocumentPath(GeneratedPdfDocument, "en");

@@ -68,7 +68,7 @@ namespace Norrilin.Core.Pages.Videos
             this.LoadMoreCommand.Execute(true);
         }
 
-        #region Liveness
+        #region Overrides of BaseViewModel
         public override async Task OnInitializedAsync()
         {
             await this.LoadFiltersServices();

@@ -5,6 +5,7 @@
 using Norrilin.Core.Contracts.Repositories.Remotes;
 using Norrilin.Core.Model.Legal;
 using Norrilin.Core.Services.Data;
+using Norrilin.Core.Utilities;
 
 namespace Norrilin.Core.Services.Legal
 {
@@ -13,7 +14,7 @@ namespace Norrilin.Core.Services.Legal
         #region Constructors
 
         public LegalDataService(IBaseMockRemoteRepository remoteRepository) 
-            : base(remoteRepository, "Api/legals_list.json", Constants.AppService.ApiKey)
+            : base(remoteRepository, UrlConstant.LegalsList, Constants.AppService.ApiKey)
         {
         }
         #endregion

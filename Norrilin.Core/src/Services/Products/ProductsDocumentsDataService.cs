@@ -24,7 +24,7 @@ namespace Norrilin.Core.Services.Products
 
         #endregion
 
-        #region implementation of IProductsDataService
+        #region implementation of IProductsDocumentsDataService
 
         /// <summary>
         /// Both codes go into the query string, and the body is null. For example, "P1" and "U9"

@@ -5,6 +5,7 @@
 using Norrilin.Core.Contracts.Repositories.Remotes;
 using Norrilin.Core.Model.ThermalCalculator;
 using Norrilin.Core.Services.Data;
+using Norrilin.Core.Utilities;
 
 namespace Norrilin.Core.Services.ThermalCalculator
 {
@@ -13,7 +14,7 @@ namespace Norrilin.Core.Services.ThermalCalculator
         #region Constructors
 
         public CalculationService(IBaseMockRemoteRepository remoteRepository)
-			: base(remoteRepository, "Api/calculation_list.json", Constants.AppService.ApiKey)
+			: base(remoteRepository, UrlConstant.CalculationList, Constants.AppService.ApiKey)
         {
         }
 
